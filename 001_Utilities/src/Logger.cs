@@ -31,18 +31,19 @@ namespace Utilities
 
         public enum TypeOfLogEntry
         {
-            Info = 0,
+            Information = 0,
             Warning = 1,
             Error = 2,
-            FatalError = 3
+            FatalError = 3,
+            Debug = 4
         }
 
         public enum TypeOfLog
         {
-            None = 0,
-            WithSmb = 1,
-            WithSmbViaVpn = 2,
-            WithWebDav = 3,
+            CommonLog = 0,
+            WithSmbLog = 1,
+            WithSmbViaVpnLog = 2,
+            WithWebDavLog = 3,
         }
 
         private const int StandardMaximumLogFileCount = 4;

@@ -280,7 +280,7 @@ namespace TrayApplication
         }
         finally
         {
-          // Rehooked so later Start or Exiting states from this service still reach
+          // Rehooked so later NotConnected or Exiting states from this service still reach
           // OpenVpnServiceStateChanged; the service object is never set to null, so this handler
           // stays attached across reconnects.
           _openVpnService.StateChanged += OpenVpnServiceStateChanged;
@@ -483,7 +483,7 @@ namespace TrayApplication
       );
       switch (args.NewState)
       {
-        case OpenVpnState.Assign_IP:
+        case OpenVpnState.AssigningIPAddress:
           // The tunnel got an address, so the SMB share behind it is reachable now; mapping is
           // started only during Connecting or Reconnecting, so a Connected state does not map the
           // drive twice.
@@ -496,17 +496,17 @@ namespace TrayApplication
           DisconnectAll();
           InvokeNotConnected(args.Description);
           break;
-        case OpenVpnState.Start:
+        case OpenVpnState.NotConnected:
           switch (_currentState)
           {
-            // Start seen while disconnecting means the tunnel stopped, so the disconnect is
+            // NotConnected seen while disconnecting means the tunnel stopped, so the disconnect is
             // reported as finished here.
             case ConnectionState.Disconnecting:
               InvokeNotConnected();
               break;
             // The VPN restarted after being connected: the old SMB mapping and tunnel are torn
             // down and the whole VPN connect runs again, with the state Reconnecting so the later
-            // Assign_IP triggers the SMB mapping.
+            // AssigningIPAddress triggers the SMB mapping.
             case ConnectionState.Connected:
               InvokeReconnecting();
               DisconnectAll();
@@ -514,9 +514,9 @@ namespace TrayApplication
               break;
           }
           break;
-        case OpenVpnState.Wait:
-          // Wait only marks the drive as reconnecting; nothing is torn down, since a later Start
-          // or Assign_IP drives the actual recovery.
+        case OpenVpnState.WaitingForInitialServerResponse:
+          // Wait only marks the drive as reconnecting; nothing is torn down, since a later NotConnected
+          // or AssigningIPAddress drives the actual recovery.
           if (_currentState == ConnectionState.Connected)
           {
             InvokeReconnecting();
@@ -607,7 +607,7 @@ namespace TrayApplication
 
     private void StartSmbViaOpenVpnConnect()
     {
-      // A new service is created on every VPN connect, including reconnects triggered by a Start
+      // A new service is created on every VPN connect, including reconnects triggered by a NotConnected
       // state.
       _openVpnService = new OpenVpnService(WithSmbViaVpnLogger);
       _openVpnService.NeedUserNamePassword += OpenVpnServiceNeedUserNamePassword;

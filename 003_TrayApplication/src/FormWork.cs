@@ -686,7 +686,7 @@ namespace TrayApplication
 				"Version:" + Environment.OSVersion.Version.ToString() + Environment.NewLine +
 				"ServicePack:" + Environment.OSVersion.ServicePack.ToString() + Environment.NewLine +
 				"FenbeNix Version:" + Application.ProductVersion.ToString();
-			WriteLogEntry(Logger.TypeOfLogEntry.Info, systemInfo);
+			WriteLogEntry(Logger.TypeOfLogEntry.Information, systemInfo);
 
 			try
 			{
@@ -707,7 +707,7 @@ namespace TrayApplication
 			{
 				// The full exception text goes to the log, and only its message is shown to the
 				// user.
-				WriteLogEntry(Logger.TypeOfLogEntry.Info, ex.ToString());
+				WriteLogEntry(Logger.TypeOfLogEntry.Information, ex.ToString());
 				SetStateNotConnected(ex.Message);
 			}
 		}
@@ -862,7 +862,7 @@ namespace TrayApplication
 			}
 
 			// write log
-			WriteLogEntry(Logger.TypeOfLogEntry.Info, LabelTitle.Text + " - " + LabelText.Text);
+			WriteLogEntry(Logger.TypeOfLogEntry.Information, LabelTitle.Text + " - " + LabelText.Text);
 		}
 
 		/// <summary>
@@ -909,7 +909,7 @@ namespace TrayApplication
 			Show();
 
 			// write log
-			WriteLogEntry(Logger.TypeOfLogEntry.Info, LabelTitle.Text + " - " + LabelText.Text);
+			WriteLogEntry(Logger.TypeOfLogEntry.Information, LabelTitle.Text + " - " + LabelText.Text);
 		}
 
 		/// <summary>
@@ -962,7 +962,7 @@ namespace TrayApplication
 			}
 
 			// write log
-			WriteLogEntry(Logger.TypeOfLogEntry.Info, LabelTitle.Text + " - " + LabelText.Text);
+			WriteLogEntry(Logger.TypeOfLogEntry.Information, LabelTitle.Text + " - " + LabelText.Text);
 		}
 
 		/// <summary>
@@ -1411,7 +1411,7 @@ namespace TrayApplication
 				"WebDAV Path: " + webDavPath + Environment.NewLine +
 				"Drive Letter: " + driveLetter + Environment.NewLine +
 				"Open after Login: " + openAfterLogin;
-			WriteLogEntry(Logger.TypeOfLogEntry.Info, message);
+			WriteLogEntry(Logger.TypeOfLogEntry.Information, message);
 
 			// connection possible
 			return true;

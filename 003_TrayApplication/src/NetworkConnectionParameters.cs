@@ -107,4 +107,23 @@ namespace TrayApplication
     Ndscontainer
   }
   #endregion
+
+  #region Structures
+
+  /// <summary>
+  /// The NETRESOURCE record of a network resource, as WNetAddConnection2 takes it.
+  /// </summary>
+  [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+  public class NetResource
+  {
+    public ResourceScope Scope;
+    public ResourceType ResourceType;
+    public ResourceDisplaytype DisplayType;
+    public int Usage;
+    public string LocalName;
+    public string RemoteName;
+    public string Comment;
+    public string Provider;
+  }
+  #endregion
 }

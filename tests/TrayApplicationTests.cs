@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using Microsoft.Win32;
+using TrayApplication;
+using TrayApplication.Synchronization;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Tests that store settings in the user's registry key; the key is removed afterwards.
+    /// </summary>
+    [Collection("registry")]
+    public class RegistryTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\ALMELIA\HiDrive", false);
+        }
+
+        [Fact]
+        public void SavedSettingsLoadIntoANewInstance()
+        {
+            Dispose();
+            Assert.False(new AlmeliaRegistry().Load());
+
+            var saved = new AlmeliaRegistry();
+            saved.UserRegistry.SmbPath = @"\\localhost\share\<UserName>";
+            saved.UserRegistry.DriveLetter = 'Q';
+            saved.UserRegistry.FirstRun = false;
+            saved.UserRegistry.SyncTime = new TimeSpan(7, 5, 0);
+            saved.UserRegistry.SyncLastSuccessfulStart = new DateTime(2026, 3, 4, 5, 6, 7);
+            saved.UserRegistry.Password = "p\"w";
+            saved.Save();
+
+            var loaded = new AlmeliaRegistry();
+            Assert.True(loaded.Load());
+            foreach (var field in typeof(UserRegistry).GetFields())
+            {
+                Assert.Equal(field.GetValue(saved.UserRegistry), field.GetValue(loaded.UserRegistry));
+            }
+        }
+    }
+}
+
+namespace Tests
+{
+    [Collection("registry")]
+    public class SynchronizerTests : IDisposable
+    {
+        private readonly string _oldPath = Environment.GetEnvironmentVariable("PATH");
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", _oldPath);
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\ALMELIA\HiDrive", false);
+        }
+
+        /// <summary>
+        /// Puts a robocopy.exe that does nothing on PATH, so that the synchronizer has an engine.
+        /// </summary>
+        private void RobocopyOnPath()
+        {
+            string folder = UtilitiesTests.NewTempDirectory();
+            string robocopy = Path.Combine(folder, "robocopy.exe");
+            File.WriteAllText(robocopy, "#!/bin/sh\nexit 0\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + robocopy).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + _oldPath);
+        }
+
+        private static AlmeliaRegistry DueRegistry()
+        {
+            var registry = new AlmeliaRegistry();
+            registry.UserRegistry.SyncActive = true;
+            registry.UserRegistry.SyncTime = TimeSpan.Zero;
+            registry.UserRegistry.SyncSourceDirectory = UtilitiesTests.NewTempDirectory();
+            registry.UserRegistry.SyncDestinationDirectory = UtilitiesTests.NewTempDirectory();
+            registry.UserRegistry.SyncReverseNextSynchronization = true;
+            return registry;
+        }
+
+        [Fact]
+        public void WithoutAnEngineNothingStarts()
+        {
+            Environment.SetEnvironmentVariable("PATH", UtilitiesTests.NewTempDirectory());
+            var synchronizer = new Synchronizer(DueRegistry(), null);
+            Assert.Equal(Synchronizer.ErrorCodes.ERROR_SYNC_ENGINE_NOT_AVAILABLE, synchronizer.Synchronize(DueRegistry(), "user", "secret"));
+            Assert.False(synchronizer.IsSynchronizing());
+        }
+
+        [Fact]
+        public void WithoutAFolderNothingStarts()
+        {
+            RobocopyOnPath();
+            var registry = DueRegistry();
+            registry.UserRegistry.SyncDestinationDirectory = "";
+            Assert.Equal(Synchronizer.ErrorCodes.ERROR_DIRECTORY_NOT_SET, new Synchronizer(registry, null).Synchronize(registry, "user", "secret"));
+        }
+
+        [Fact]
+        public void TimerRunsOnceADayAfterTheSetTime()
+        {
+            RobocopyOnPath();
+            var registry = DueRegistry();
+            var synchronizer = new Synchronizer(registry, null);
+
+            registry.UserRegistry.SyncTime = TimeSpan.FromDays(1);
+            Assert.Equal(Synchronizer.ErrorCodes.SYNCHRONIZATION_TIME_NOT_REACHED, synchronizer.TimerTick(registry, "user", "secret"));
+            registry.UserRegistry.SyncTime = TimeSpan.Zero;
+            registry.UserRegistry.SyncActive = false;
+            Assert.Equal(Synchronizer.ErrorCodes.SYNCHRONIZATION_TIME_NOT_REACHED, synchronizer.TimerTick(registry, "user", "secret"));
+
+            registry.UserRegistry.SyncActive = true;
+            Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.TimerTick(registry, "user", "secret"));
+            Assert.True(registry.UserRegistry.SyncLastSuccessfulStart >= DateTime.Today);
+            Assert.False(registry.UserRegistry.SyncReverseNextSynchronization);
+            Assert.Equal(Synchronizer.ErrorCodes.SYNCHRONIZATION_TIME_NOT_REACHED, synchronizer.TimerTick(registry, "user", "secret"));
+        }
+    }
+}
