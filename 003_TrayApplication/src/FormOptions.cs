@@ -67,7 +67,16 @@ namespace TrayApplication
 			// The loop order does not matter because the drop-down is sorted.
 			for (int ascii = ascii_Z; ascii >= ascii_A; ascii--)
 			{
-				listOfDrives.Add(new DriveInfo(Convert.ToChar(ascii).ToString()));
+				try
+				{
+					listOfDrives.Add(new DriveInfo(Convert.ToChar(ascii).ToString()));
+				}
+				catch (ArgumentException)
+				{
+					// A letter without any drive (DriveInfo refuses it under Mono) is free, like
+					// NoRootDirectory on Windows.
+					DropDownDriveLetter.Items.Add(Convert.ToChar(ascii).ToString() + ":");
+				}
 			}
 
 			foreach (DriveInfo drive in listOfDrives)
@@ -338,6 +347,11 @@ namespace TrayApplication
 		private bool CheckForAutoStart(bool autoDelete)
 		{
 			string startup = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
+			// Without a startup folder (Mono) there is no entry to find or delete.
+			if (string.IsNullOrEmpty(startup))
+			{
+				return false;
+			}
 			string[] files = Directory.GetFiles(startup);
 
 			bool webDavAutoStartExists = false;
