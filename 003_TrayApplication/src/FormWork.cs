@@ -286,13 +286,15 @@ namespace TrayApplication
 		/// <param name="e">The event data.</param>
 		private void FormWork_Shown(object sender, EventArgs e)
 		{
+			// Set before hiding: under Mono, changing it on a hidden form shows the window again.
+			ShowInTaskbar = true;
+
 			// hide form
 			Hide();
 
 			// Correct Opacity
-			Opacity = 100;
 			// Later Show calls become visible from here on.
-			ShowInTaskbar = true;
+			Opacity = 100;
 
 			// show options if first starup of application
 			if (Registry.UserRegistry.FirstRun == true)
