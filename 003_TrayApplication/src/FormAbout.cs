@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -48,7 +47,7 @@ namespace TrayApplication
 
 		private void LinkHelp_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			Process.Start(_helpUrl);
+			FormWork.ShowURL(_helpUrl);
 		}
 	}
 }

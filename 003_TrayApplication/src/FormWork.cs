@@ -265,6 +265,13 @@ namespace TrayApplication
 
 					Close();
 				}
+
+				// The icon leaves the tray while the form still lives: under Mono the form's
+				// disposal cannot remove it any more and the program does not end.
+				if (!e.Cancel)
+				{
+					TrayNotifyIcon.Visible = false;
+				}
 			}
 		}
 
@@ -411,7 +418,7 @@ namespace TrayApplication
 			{
 				Directory.CreateDirectory(strPath);
 			}
-			Process.Start(strPath);
+			ShowURL(strPath);
 		}
 
 		/// <summary>
@@ -1106,10 +1113,18 @@ namespace TrayApplication
 		/// Opens the given URL in the default browser.
 		/// </summary>
 		/// <param name="url">the URL</param>
-		private void ShowURL(string url)
+		internal static void ShowURL(string url)
 		{
-			// The shell opens the URL in the default browser and a folder path in Explorer.
-			Process.Start(url);
+			// The shell opens the URL in the default browser and a folder path in Explorer. Mono
+			// does not pass either to the desktop's open handler, so that is called directly there.
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+			{
+				Process.Start("xdg-open", "\"" + url + "\"");
+			}
+			else
+			{
+				Process.Start(url);
+			}
 		}
 
 		/// <summary>

@@ -122,7 +122,7 @@ namespace TrayApplication
 
                     if (File.Exists(nextStartFileName) || Directory.Exists(nextStartFileName))
                     {
-                        Process.Start(nextStartFileName);
+                        FormWork.ShowURL(nextStartFileName);
                     }
                 }
                 catch
