@@ -13,6 +13,8 @@ mkdir -p "$run" "$run/stubs-bin" "$run/openVPN" "$run/config"
 cp -r "$top/003_TrayApplication/bin/Debug/net48/." "$run/"
 gcc -shared -fPIC -o "$run/mpr.dll" "$top/stubs/mpr.c"
 ln -sf "$(command -v openvpn)" "$run/openVPN/openvpn.exe"
+vpn=${VPN_DIR:-$run/vpn}
+[ ! -f "$vpn/client.ovpn" ] || cp "$vpn/client.ovpn" "$run/config/client.ovpn"
 rm -rf "$run/cwRsync" "$run/oi"
 if [ -z "${NO_CWRSYNC:-}" ]; then
     mkdir -p "$run/cwRsync"

@@ -51,6 +51,7 @@ namespace Utilities
         private const string UnderLine = "_";
         private const string LogFileExtension = ".log";
 
+        private readonly object _writeLock = new object();
         private int MaximumLogFileCount { get; set; }
         private int MaximumLogFileSize { get; set; }
         private string LogName { get; set; }
@@ -138,9 +139,13 @@ namespace Utilities
 
         public void WriteEntry(TypeOfLogEntry type, string message)
         {
-            CheckFiles();
-            LogEntry entry = new LogEntry(type, message);
-            Write(entry);
+            // The tunnel writes from its worker thread while the program writes from its own.
+            lock (_writeLock)
+            {
+                CheckFiles();
+                LogEntry entry = new LogEntry(type, message);
+                Write(entry);
+            }
         }
         private void Write(LogEntry entry)
         {

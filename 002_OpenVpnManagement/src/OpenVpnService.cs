@@ -257,7 +257,8 @@ namespace OpenVpnManagement
 			switch (messageType)
 			{
 				case "HOLD":
-					if (messageData == "Waiting for hold release")
+					// openvpn 2.6 appends the hold count, as in "Waiting for hold release:0".
+					if (messageData.StartsWith("Waiting for hold release"))
 					{
 						// Logging and state reports are turned on before the hold is released so
 						// no early messages are missed.
