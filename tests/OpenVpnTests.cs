@@ -43,5 +43,75 @@ namespace Tests
                 Assert.Contains("Trying to connect SMB drive \"\\\\localhost\\missing\" to \"Z:\"", log);
             }
         }
+            private static OpenVpnService StartService(ManagementServer server)
+        {
+            string folder = UtilitiesTests.NewTempDirectory();
+            var service = new OpenVpnService(new Logger(folder, Logger.TypeOfLog.WithSmbViaVpnLog));
+            service.StartConnect(Configuration(server, folder));
+            return service;
+        }
+
+        [Theory]
+        [InlineData(">HOLD:Waiting for hold release")]
+        [InlineData(">HOLD:Waiting for hold release:0")]
+        [InlineData(">HOLD:Waiting for hold release:1")]
+        public void HoldIsReleasedAfterLogAndStateAreTurnedOn(string holdLine)
+        {
+            using (var server = new ManagementServer())
+            {
+                StartService(server);
+                server.Send(holdLine);
+                Assert.Equal("log on", server.Receive());
+                Assert.Equal("state on", server.Receive());
+                Assert.Equal("hold release", server.Receive());
+            }
+        }
+
+        [Fact]
+        public void CredentialsAreSentQuotedAndAFailedVerificationMarksTheNextRequest()
+        {
+            using (var server = new ManagementServer())
+            {
+                var requests = new System.Collections.Concurrent.BlockingCollection<bool>();
+                var service = StartService(server);
+                service.NeedUserNamePassword += (sender, args) =>
+                {
+                    requests.Add(args.LastLoginFailed);
+                    args.UserName = "bo\"b";
+                    args.Password = "se\\cret\n";
+                };
+
+                server.Send(">PASSWORD:Need 'Auth' username/password");
+                Assert.Equal("username \"Auth\" \"bo\\\"b\"", server.Receive());
+                Assert.Equal("password \"Auth\" \"se\\\\cret\"", server.Receive());
+                bool lastLoginFailed;
+                Assert.True(requests.TryTake(out lastLoginFailed, 10000));
+                Assert.False(lastLoginFailed);
+
+                server.Send(">PASSWORD:Verification Failed: 'Auth'");
+                server.Send(">PASSWORD:Need 'Auth' username/password");
+                Assert.True(requests.TryTake(out lastLoginFailed, 10000));
+                Assert.True(lastLoginFailed);
+            }
+        }
+
+        [Fact]
+        public void StateLineChangesTheStateAndIsReported()
+        {
+            using (var server = new ManagementServer())
+            {
+                var changes = new System.Collections.Concurrent.BlockingCollection<StateChangedEventArgs>();
+                var service = StartService(server);
+                service.StateChanged += (sender, args) => changes.Add(args);
+
+                server.Send(">STATE:1797170500,CONNECTED,SUCCESS,127.99.0.2,127.0.0.1");
+                StateChangedEventArgs change;
+                Assert.True(changes.TryTake(out change, 10000));
+                Assert.Equal(OpenVpnState.NotConnected, change.OldState);
+                Assert.Equal(OpenVpnState.Connected, change.NewState);
+                Assert.Equal("SUCCESS;127.99.0.2;127.0.0.1", change.Description);
+                Assert.Equal(OpenVpnState.Connected, service.State);
+            }
+        }
     }
 }

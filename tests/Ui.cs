@@ -1,0 +1,44 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using System.Windows.Forms;
+
+namespace Tests
+{
+    /// <summary>
+    /// Reaches the controls and handlers of the program's forms, as a user's clicks would.
+    /// </summary>
+    internal static class Ui
+    {
+        internal static readonly ResourceManager Messages = new ResourceManager("TrayApplication.Resources.MessageStrings", typeof(TrayApplication.FormWork).Assembly);
+
+        internal static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        internal static object Call(object owner, string name, params object[] args)
+        {
+            return owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+        }
+
+        /// <summary>
+        /// Runs the action on the modal dialog of type T as soon as it is shown.
+        /// </summary>
+        internal static void WhenShown<T>(Action<T> action) where T : Form
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null)
+                {
+                    timer.Stop();
+                    action(form);
+                }
+            };
+            timer.Start();
+        }
+    }
+}
