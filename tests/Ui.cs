@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
@@ -39,6 +40,24 @@ namespace Tests
                 }
             };
             timer.Start();
+        }
+    }
+
+    /// <summary>
+    /// The shell stand-ins of stubs/ (robocopy, the open handler), copied beside the tests.
+    /// </summary>
+    internal static class Stubs
+    {
+        internal static readonly string Folder = Path.Combine(Path.GetDirectoryName(typeof(Stubs).Assembly.Location), "stubs-bin");
+
+        internal static void OnPath()
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            if (!path.StartsWith(Folder))
+            {
+                System.Diagnostics.Process.Start("chmod", "+x " + Folder + "/xdg-open " + Folder + "/robocopy.exe").WaitForExit();
+                Environment.SetEnvironmentVariable("PATH", Folder + Path.PathSeparator + path);
+            }
         }
     }
 }

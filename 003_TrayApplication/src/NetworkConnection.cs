@@ -119,6 +119,8 @@ namespace TrayApplication
                     // "Z:\Docs\". It is opened only if it exists.
                     var nextStartFileName = _driveLetter + "\\" + _openAfterLogin + "\\";
                     nextStartFileName = nextStartFileName.Replace(@"\\", @"\");
+                    // Mono does not read a backslash after a drive letter as a separator.
+                    nextStartFileName = nextStartFileName.Replace('\\', Path.DirectorySeparatorChar);
 
                     if (File.Exists(nextStartFileName) || Directory.Exists(nextStartFileName))
                     {

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using TrayApplication;
+using Utilities;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Connects through AlmeliaConnection and NetworkConnection on the drive-mapping stand-in.
+    /// </summary>
+    [Collection("registry")]
+    public class ConnectionTests
+    {
+        private const string DriveIcons = @"Software\Microsoft\Windows\CurrentVersion\Explorer\DriveIcons\Y";
+
+        private static AlmeliaConnection NewConnection(BlockingCollection<string> states)
+        {
+            var logger = new Logger(UtilitiesTests.NewTempDirectory(), Logger.TypeOfLog.WithWebDavLog);
+            var connection = new AlmeliaConnection(logger, logger, logger, Ui.Messages);
+            connection.Connecting += (s, a) => states.Add("Connecting");
+            connection.Connected += (s, a) => states.Add("Connected");
+            connection.Disconnecting += (s, a) => states.Add("Disconnecting");
+            connection.NotConnected += (s, a) => states.Add("NotConnected " + a.ErrorDescription);
+            return connection;
+        }
+
+        private static string Next(BlockingCollection<string> states)
+        {
+            string state;
+            Assert.True(states.TryTake(out state, 10000), "no state reported");
+            return state.Trim();
+        }
+
+        private static void Connect(AlmeliaConnection connection, string webDavPath)
+        {
+            connection.StartConnection(ConnectionType.WithWebDav, null, "bob", "secret", 0, @"\\localhost\drive", webDavPath,
+                "Y:", typeof(FormWork).Assembly.Location, 0, "Drive", @"users\bob\");
+        }
+
+        [Fact]
+        public void ConnectMapsTheDriveAndSetsItsIconDisconnectRemovesBoth()
+        {
+            string root = UtilitiesTests.NewTempDirectory();
+            Directory.CreateDirectory(Path.Combine(root, "localhost/drive/users/bob"));
+            Environment.SetEnvironmentVariable("DRIVE_ROOT", root);
+            Environment.SetEnvironmentVariable("OPEN_LOG", Path.Combine(root, "opened.txt"));
+            Stubs.OnPath();
+            var states = new BlockingCollection<string>();
+            var connection = NewConnection(states);
+
+            Connect(connection, "http://localhost/drive");
+            Assert.Equal("Connecting", Next(states));
+            Assert.Equal("Connected", Next(states));
+            Assert.True(Directory.Exists("Y:/users/bob"));
+            Assert.NotNull(Registry.LocalMachine.OpenSubKey(DriveIcons));
+            string opened = Path.Combine(root, "opened.txt");
+            for (int i = 0; i < 50 && !File.Exists(opened); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal("Y:/users/bob/", File.ReadAllText(opened).Trim());
+
+            connection.StartDisconnect();
+            Assert.Equal("Disconnecting", Next(states));
+            Assert.Equal("NotConnected", Next(states));
+            Assert.Equal(ConnectionState.NotConnected, connection.CurrentState);
+            Assert.False(Directory.Exists("Y:/users/bob"));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(DriveIcons));
+        }
+
+        [Fact]
+        public void AMissingPathEndsNotConnectedWithItsMessage()
+        {
+            Environment.SetEnvironmentVariable("DRIVE_ROOT", UtilitiesTests.NewTempDirectory());
+            var states = new BlockingCollection<string>();
+            var connection = NewConnection(states);
+
+            Connect(connection, "http://localhost/missing");
+            Assert.Equal("Connecting", Next(states));
+            Assert.Equal("NotConnected The network path was not found.", Next(states));
+            Assert.Equal(ConnectionState.NotConnected, connection.CurrentState);
+        }
+    }
+}
