@@ -52,20 +52,19 @@ namespace Tests
 
         public void Dispose()
         {
+            if (Directory.Exists(_cwRsync))
+            {
+                Directory.Delete(_cwRsync, true);
+            }
             Environment.SetEnvironmentVariable("PATH", _oldPath);
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\ALMELIA\HiDrive", false);
         }
 
-        /// <summary>
-        /// Puts a robocopy.exe that does nothing on PATH, so that the synchronizer has an engine.
-        /// </summary>
+        private readonly string _cwRsync = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "cwRsync");
+
         private void RobocopyOnPath()
         {
-            string folder = UtilitiesTests.NewTempDirectory();
-            string robocopy = Path.Combine(folder, "robocopy.exe");
-            File.WriteAllText(robocopy, "#!/bin/sh\nexit 0\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + robocopy).WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + _oldPath);
+            Stubs.OnPath();
         }
 
         private static AlmeliaRegistry DueRegistry()
@@ -115,6 +114,53 @@ namespace Tests
             Assert.True(registry.UserRegistry.SyncLastSuccessfulStart >= DateTime.Today);
             Assert.False(registry.UserRegistry.SyncReverseNextSynchronization);
             Assert.Equal(Synchronizer.ErrorCodes.SYNCHRONIZATION_TIME_NOT_REACHED, synchronizer.TimerTick(registry, "user", "secret"));
+        }
+            private static void WaitUntilDone(Synchronizer synchronizer)
+        {
+            for (int i = 0; i < 100 && synchronizer.IsSynchronizing(); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.False(synchronizer.IsSynchronizing());
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void EngineCopiesPurgesOnlyForwardAndReversesOnce(bool cwRsync)
+        {
+            if (cwRsync)
+            {
+                // No robocopy on PATH: the synchronization can only run through the cwRsync folder.
+                Environment.SetEnvironmentVariable("PATH", "/usr/bin:/bin");
+                Directory.CreateDirectory(_cwRsync);
+                File.Copy(Path.Combine(Stubs.Folder, "rsync.exe"), Path.Combine(_cwRsync, "rsync.exe"), true);
+            }
+            else
+            {
+                RobocopyOnPath();
+            }
+            var registry = DueRegistry();
+            string source = registry.UserRegistry.SyncSourceDirectory, destination = registry.UserRegistry.SyncDestinationDirectory;
+            registry.UserRegistry.SyncReverseNextSynchronization = false;
+            registry.UserRegistry.SyncPurge = true;
+            File.WriteAllText(Path.Combine(source, "new.txt"), "new");
+            File.WriteAllText(Path.Combine(destination, "extra.txt"), "extra");
+            var synchronizer = new Synchronizer(registry, null);
+
+            Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.Synchronize(registry, "bob", "secret"));
+            WaitUntilDone(synchronizer);
+            Assert.Equal("new", File.ReadAllText(Path.Combine(destination, "new.txt")));
+            Assert.False(File.Exists(Path.Combine(destination, "extra.txt")));
+
+            registry.UserRegistry.SyncReverseNextSynchronization = true;
+            File.WriteAllText(Path.Combine(destination, "back.txt"), "back");
+            File.WriteAllText(Path.Combine(source, "local.txt"), "local");
+            Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.Synchronize(registry, "bob", "secret"));
+            WaitUntilDone(synchronizer);
+            Assert.Equal("back", File.ReadAllText(Path.Combine(source, "back.txt")));
+            Assert.True(File.Exists(Path.Combine(source, "local.txt")));
+            Assert.False(registry.UserRegistry.SyncReverseNextSynchronization);
         }
     }
 }

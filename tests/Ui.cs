@@ -55,7 +55,7 @@ namespace Tests
             string path = Environment.GetEnvironmentVariable("PATH");
             if (!path.StartsWith(Folder))
             {
-                System.Diagnostics.Process.Start("chmod", "+x " + Folder + "/xdg-open " + Folder + "/robocopy.exe").WaitForExit();
+                System.Diagnostics.Process.Start("chmod", "+x " + Folder + "/xdg-open " + Folder + "/robocopy.exe " + Folder + "/rsync.exe").WaitForExit();
                 Environment.SetEnvironmentVariable("PATH", Folder + Path.PathSeparator + path);
             }
         }
