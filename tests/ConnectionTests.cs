@@ -35,15 +35,18 @@ namespace Tests
             return state.Trim();
         }
 
-        private static void Connect(AlmeliaConnection connection, string webDavPath)
+        private static void Connect(AlmeliaConnection connection, string webDavPath, string driveLetter)
         {
             connection.StartConnection(ConnectionType.WithWebDav, null, "bob", "secret", 0, @"\\localhost\drive", webDavPath,
-                "Y:", typeof(FormWork).Assembly.Location, 0, "Drive", @"users\bob\");
+                driveLetter, typeof(FormWork).Assembly.Location, 0, "Drive", @"users\bob\");
         }
 
         [Fact]
         public void ConnectMapsTheDriveAndSetsItsIconDisconnectRemovesBoth()
         {
+            // Failed connections of other tests reset their drive icons from the finalizer.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             string root = UtilitiesTests.NewTempDirectory();
             Directory.CreateDirectory(Path.Combine(root, "localhost/drive/users/bob"));
             Environment.SetEnvironmentVariable("DRIVE_ROOT", root);
@@ -52,11 +55,14 @@ namespace Tests
             var states = new BlockingCollection<string>();
             var connection = NewConnection(states);
 
-            Connect(connection, "http://localhost/drive");
+            Connect(connection, "http://localhost/drive", "Y:");
             Assert.Equal("Connecting", Next(states));
             Assert.Equal("Connected", Next(states));
             Assert.True(Directory.Exists("Y:/users/bob"));
-            Assert.NotNull(Registry.LocalMachine.OpenSubKey(DriveIcons));
+            using (RegistryKey icon = Registry.LocalMachine.OpenSubKey(DriveIcons))
+            {
+                Assert.NotNull(icon);
+            }
             string opened = Path.Combine(root, "opened.txt");
             for (int i = 0; i < 50 && !File.Exists(opened); i++)
             {
@@ -79,7 +85,8 @@ namespace Tests
             var states = new BlockingCollection<string>();
             var connection = NewConnection(states);
 
-            Connect(connection, "http://localhost/missing");
+            // Another letter: the failed connection's finalizer cancels its letter later on.
+            Connect(connection, "http://localhost/missing", "X:");
             Assert.Equal("Connecting", Next(states));
             Assert.Equal("NotConnected The network path was not found.", Next(states));
             Assert.Equal(ConnectionState.NotConnected, connection.CurrentState);

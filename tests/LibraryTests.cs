@@ -57,6 +57,9 @@ namespace Tests
         [Fact]
         public void CleanAllRemovesTheDriveIconsMarkedAsTheProgramsOnly()
         {
+            // Failed connections of other tests reset their drive icons from the finalizer.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             var elevation = new RunAsAdministratorElevation();
             Assert.True(elevation.Drive_SetIcon('W', typeof(SupportTests).Assembly.Location, 0));
             using (var foreign = Registry.LocalMachine.CreateSubKey(DriveIcons + @"\V\DefaultIcon"))
