@@ -8,12 +8,14 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The card reader outcomes of FormWork's credential step, with the card reader stand-in.
+    /// The status window's own steps before a connection: credentials (with the card reader
+    /// stand-in) and the parts a VPN connection needs beside the program.
     /// </summary>
     [Collection("registry")]
-    public class CardReaderTests : IDisposable
+    public class FormWorkTests : IDisposable
     {
         private readonly string _cardReader = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "oi");
+        private readonly string _vpnConfig = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "config");
         private FormWork _form;
 
         public void Dispose()
@@ -21,9 +23,12 @@ namespace Tests
             Ui.Field<NotifyIcon>(_form, "TrayNotifyIcon").Visible = false;
             _form.Dispose();
             Environment.SetEnvironmentVariable("CARD_FILE", null);
-            if (Directory.Exists(_cardReader))
+            foreach (string folder in new[] { _cardReader, _vpnConfig })
             {
-                Directory.Delete(_cardReader, true);
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
             }
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\ALMELIA\HiDrive", false);
         }
@@ -31,7 +36,7 @@ namespace Tests
         /// <summary>
         /// Starts the status window with card reader login on and stored credentials.
         /// </summary>
-        private void Start(bool withCardReader)
+        private void Start(bool withCardReader, bool cardReaderLogin = true)
         {
             if (withCardReader)
             {
@@ -43,7 +48,7 @@ namespace Tests
             var registry = new AlmeliaRegistry();
             registry.UserRegistry.FirstRun = false;
             registry.UserRegistry.Language = "en-US";
-            registry.UserRegistry.CardReaderLogin = true;
+            registry.UserRegistry.CardReaderLogin = cardReaderLogin;
             registry.UserRegistry.UserName = "stored";
             registry.UserRegistry.Password = "pw";
             registry.UserRegistry.WebDavPath = "http://localhost/missing";
@@ -91,6 +96,29 @@ namespace Tests
             Start(false);
             Assert.True(GetCredentials());
             Assert.Equal("stored", Ui.Field<string>(_form, "_userName"));
+        }
+            private string ConnectWithVpn()
+        {
+            Ui.Call(_form, "Connect", ConnectionType.WithSmbViaVpn);
+            return Ui.Field<Label>(_form, "LabelText").Text.Trim();
+        }
+
+        [Fact]
+        public void VpnNeedsExactlyOneConfigurationAndOpenVpnBesideTheProgram()
+        {
+            Start(false, false);
+            Directory.CreateDirectory(_vpnConfig);
+            Assert.Equal("No VPN configuration file found in " + _vpnConfig, ConnectWithVpn());
+
+            File.WriteAllText(Path.Combine(_vpnConfig, "one.ovpn"), "client");
+            File.WriteAllText(Path.Combine(_vpnConfig, "two.ovpn"), "client");
+            Assert.Equal("More than one VPN configuration file found in " + _vpnConfig, ConnectWithVpn());
+
+            File.Delete(Path.Combine(_vpnConfig, "two.ovpn"));
+            string message = ConnectWithVpn();
+            Assert.StartsWith("Missing local components", message);
+            Assert.Contains(" - openvpn.exe (" + Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "openVPN", "openvpn.exe") + ")", message);
+            Assert.Equal(ConnectionState.NotConnected, Ui.Field<AlmeliaConnection>(_form, "_almeliaConnection").CurrentState);
         }
     }
 }
