@@ -22,12 +22,10 @@ namespace TrayApplication.Synchronization
 
         private readonly CwRsync _cwRsync;
         private readonly Robocopy _robocopy;
-        private readonly ResourceManager _resourceManager;
 
         public Synchronizer(AlmeliaRegistry registry, ResourceManager resourceManager)
         {
             Registry = registry;
-            _resourceManager = resourceManager;
             if (CwRsync.IsAvailable())
             {
                 _cwRsync = new CwRsync();
