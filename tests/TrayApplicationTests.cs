@@ -124,6 +124,52 @@ namespace Tests
             Assert.False(synchronizer.IsSynchronizing());
         }
 
+        private void CwRsyncOnly()
+        {
+            // No robocopy on PATH: the synchronization can only run through the cwRsync folder.
+            Environment.SetEnvironmentVariable("PATH", "/usr/bin:/bin");
+            Directory.CreateDirectory(_cwRsync);
+            File.Copy(Path.Combine(Stubs.Folder, "rsync.exe"), Path.Combine(_cwRsync, "rsync.exe"), true);
+        }
+
+        [Fact]
+        public void CwRsyncKeepsAColonInsideTheFolderPath()
+        {
+            // The folder picker under Mono names a folder on the drive through its link: .../Z:/work
+            CwRsyncOnly();
+            var registry = DueRegistry();
+            registry.UserRegistry.SyncReverseNextSynchronization = false;
+            registry.UserRegistry.SyncDestinationDirectory = Path.Combine(registry.UserRegistry.SyncDestinationDirectory, "Z:", "work");
+            Directory.CreateDirectory(registry.UserRegistry.SyncDestinationDirectory);
+            File.WriteAllText(Path.Combine(registry.UserRegistry.SyncSourceDirectory, "a.txt"), "a");
+            var synchronizer = new Synchronizer(registry, null);
+
+            Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.Synchronize(registry, "bob", "secret"));
+            WaitUntilDone(synchronizer);
+            Assert.Equal("a", File.ReadAllText(Path.Combine(registry.UserRegistry.SyncDestinationDirectory, "a.txt")));
+        }
+
+        [Fact]
+        public void DueTickStartsANewRunAfterAnEndedOne()
+        {
+            RobocopyOnPath();
+            var registry = DueRegistry();
+            registry.UserRegistry.SyncReverseNextSynchronization = false;
+            File.WriteAllText(Path.Combine(registry.UserRegistry.SyncSourceDirectory, "a.txt"), "a");
+            var synchronizer = new Synchronizer(registry, null);
+            Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.Synchronize(registry, "bob", "secret"));
+            // The copy ends unobserved: nothing asks the synchronizer before the next tick.
+            string copied = Path.Combine(registry.UserRegistry.SyncDestinationDirectory, "a.txt");
+            for (int i = 0; i < 100 && !File.Exists(copied); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            System.Threading.Thread.Sleep(1000);
+
+            registry.UserRegistry.SyncLastSuccessfulStart = DateTime.Today.AddDays(-1);
+            Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.TimerTick(registry, "bob", "secret"));
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -131,10 +177,7 @@ namespace Tests
         {
             if (cwRsync)
             {
-                // No robocopy on PATH: the synchronization can only run through the cwRsync folder.
-                Environment.SetEnvironmentVariable("PATH", "/usr/bin:/bin");
-                Directory.CreateDirectory(_cwRsync);
-                File.Copy(Path.Combine(Stubs.Folder, "rsync.exe"), Path.Combine(_cwRsync, "rsync.exe"), true);
+                CwRsyncOnly();
             }
             else
             {

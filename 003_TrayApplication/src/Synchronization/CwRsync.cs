@@ -61,7 +61,8 @@ namespace TrayApplication.Synchronization
             if (!string.IsNullOrEmpty(filePath))
             {
                 cygwinFilePath = "/cygdrive/";
-                cygwinFilePath += filePath.Replace("\\", "/").Replace(":","");            
+                // Only the colon after a leading drive letter goes; a later colon stays in the path.
+                cygwinFilePath += (filePath.Length > 1 && filePath[1] == ':' ? filePath.Remove(1, 1) : filePath).Replace("\\", "/");
             }
 
             return cygwinFilePath;
@@ -203,11 +204,14 @@ namespace TrayApplication.Synchronization
                 {
                     try
                     {
-                        // Throws when no process with this ID exists any more, which drops the
-                        // stale entry so the pair can be synchronized again; a reused ID would
-                        // still count as active.
-                        Process.GetProcessById(_sourcesDestinationsProcessIDs[indexOf]);
-                        active = true;
+                        // Throws when no process with this ID exists any more, and an ended child of
+                        // this program reports HasExited; either drops the stale entry so the pair
+                        // can be synchronized again. A reused ID would still count as active.
+                        active = !Process.GetProcessById(_sourcesDestinationsProcessIDs[indexOf]).HasExited;
+                        if (!active)
+                        {
+                            ProcessRemove(_sourcesDestinationsProcessIDs[indexOf]);
+                        }
                     }
                     catch
                     {

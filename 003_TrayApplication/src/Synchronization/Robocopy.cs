@@ -89,10 +89,14 @@ namespace TrayApplication.Synchronization
                     try
                     {
                         // GetProcessById throws once the ID no longer belongs to a running
-                        // process. That stale entry is then dropped and the pair counts as
-                        // inactive. The check shows only that some process still has that ID.
-                        Process.GetProcessById(_sourcesDestinationsProcessIDs[index]);
-                        result = true;
+                        // process, and an ended child of this program reports HasExited. That
+                        // stale entry is then dropped and the pair counts as inactive. The check
+                        // shows only that some process still has that ID.
+                        result = !Process.GetProcessById(_sourcesDestinationsProcessIDs[index]).HasExited;
+                        if (!result)
+                        {
+                            ProcessRemove(_sourcesDestinationsProcessIDs[index]);
+                        }
                     }
                     catch
                     {
