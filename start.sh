@@ -4,7 +4,8 @@
 # Options (environment): RUN_DIR, DRIVE_ROOT (the folders the drive stand-in maps, default
 # RUN_DIR/drives), CARD_FILE (the card of the card reader stand-in), OPEN_LOG (what the "open"
 # stand-in records, default RUN_DIR/opened.txt), NO_CWRSYNC=1 (no cwRsync folder: robocopy
-# synchronizes), NO_CARD_READER=1 (no oi folder), NO_BUILD=1.
+# synchronizes), NO_CARD_READER=1 (no oi folder), VPN_DIR (the VPN server's client.ovpn, default
+# RUN_DIR/vpn), NO_BUILD=1.
 set -euo pipefail
 top=$(cd "$(dirname "$0")" && pwd)
 run=${RUN_DIR:-$top/run}

@@ -23,6 +23,7 @@ namespace Tests
             var connection = new AlmeliaConnection(logger, logger, logger, Ui.Messages);
             connection.Connecting += (s, a) => states.Add("Connecting");
             connection.Connected += (s, a) => states.Add("Connected");
+            connection.Reconnecting += (s, a) => states.Add("Reconnecting");
             connection.Disconnecting += (s, a) => states.Add("Disconnecting");
             connection.NotConnected += (s, a) => states.Add("NotConnected " + a.ErrorDescription);
             return connection;
@@ -76,6 +77,35 @@ namespace Tests
             Assert.Equal(ConnectionState.NotConnected, connection.CurrentState);
             Assert.False(Directory.Exists("Y:/users/bob"));
             Assert.Null(Registry.LocalMachine.OpenSubKey(DriveIcons));
+        }
+
+        [Fact]
+        public void VpnReconnectMapsTheDriveAgainAndEndsConnected()
+        {
+            string root = UtilitiesTests.NewTempDirectory();
+            Directory.CreateDirectory(Path.Combine(root, "localhost/drive"));
+            Environment.SetEnvironmentVariable("DRIVE_ROOT", root);
+            var states = new BlockingCollection<string>();
+            var connection = NewConnection(states);
+            using (var server = new ManagementServer())
+            {
+                connection.StartConnection(ConnectionType.WithSmbViaVpn, OpenVpnTests.Configuration(server, root), "bob", "secret", 0,
+                    @"\\localhost\drive", "http://localhost/drive", "U:", "", 0, "Drive", null);
+                Assert.Equal("Connecting", Next(states));
+                server.Send(">STATE:1,ASSIGN_IP,,127.99.0.2,");
+                Assert.Equal("Connected", Next(states));
+
+                server.Send(">STATE:2,WAIT,,,");
+                Assert.Equal("Reconnecting", Next(states));
+                server.Send(">STATE:3,ASSIGN_IP,,127.99.0.2,");
+                Assert.Equal("Connected", Next(states));
+                Assert.True(Directory.Exists("U:"));
+
+                connection.StartDisconnect();
+                Assert.Equal("Disconnecting", Next(states));
+                Assert.Equal("NotConnected", Next(states));
+                Assert.False(Directory.Exists("U:"));
+            }
         }
 
         [Fact]

@@ -33,10 +33,10 @@ namespace Tests
         }
 
         [Fact]
-        public void ProcessStartsOnlyWithTheRightSecurityId()
+        public void ProcessStartsOnlyWithTheRightSecurityIdAndIsFoundByHasExitedAndKill()
         {
             var elevation = new RunAsAdministratorElevation();
-            var startInfo = new ProcessStartInfo("/bin/sleep", "1") { UseShellExecute = false };
+            var startInfo = new ProcessStartInfo("/bin/sleep", "10") { UseShellExecute = false };
             int processID;
             string processName;
 
@@ -46,6 +46,13 @@ namespace Tests
 
             Assert.True(elevation.Process_Start(out processID, out processName, startInfo, FileHash.ComputeMD5HashSwapped("/bin/sleep")));
             Assert.True(processID > 0);
+            Assert.False(elevation.Process_HasExited(processID, processName));
+            Assert.True(elevation.Process_Kill(processID, processName));
+            for (int i = 0; i < 50 && !elevation.Process_HasExited(processID, processName); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.True(elevation.Process_HasExited(processID, processName));
         }
     }
 

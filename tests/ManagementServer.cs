@@ -13,12 +13,13 @@ namespace Tests
     /// </summary>
     internal sealed class ManagementServer : IDisposable
     {
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener _listener;
         private readonly BlockingCollection<string> _received = new BlockingCollection<string>();
         private readonly Task<StreamWriter> _writer;
 
-        public ManagementServer()
+        public ManagementServer(int port = 0)
         {
+            _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             _writer = Task.Run(() =>
             {

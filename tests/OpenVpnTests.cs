@@ -11,12 +11,17 @@ namespace Tests
     {
         internal static OpenVpnConfiguration Configuration(ManagementServer server, string folder)
         {
+            return Configuration(server.Port, folder);
+        }
+
+        private static OpenVpnConfiguration Configuration(int port, string folder)
+        {
             return new OpenVpnConfiguration
             {
                 ConfigFile = Path.Combine(folder, "client.ovpn"),
                 LogFile = Path.Combine(folder, "openvpn.log"),
                 ManagementHost = "127.0.0.1",
-                ManagementPort = server.Port,
+                ManagementPort = port,
                 OpenVpnExecutable = "/bin/true",
                 ProcessKillTimeout = 100
             };
@@ -49,6 +54,24 @@ namespace Tests
             var service = new OpenVpnService(new Logger(folder, Logger.TypeOfLog.WithSmbViaVpnLog));
             service.StartConnect(Configuration(server, folder));
             return service;
+        }
+
+        [Fact]
+        public void ManagementPortThatListensAMomentLaterIsStillReached()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var late = System.Threading.Tasks.Task.Run(() => { System.Threading.Thread.Sleep(1500); return new ManagementServer(port); });
+            string folder = UtilitiesTests.NewTempDirectory();
+
+            new OpenVpnService(new Logger(folder, Logger.TypeOfLog.WithSmbViaVpnLog)).StartConnect(Configuration(port, folder));
+            using (var server = late.Result)
+            {
+                server.Send(">HOLD:Waiting for hold release:0");
+                Assert.Equal("log on", server.Receive());
+            }
         }
 
         [Theory]

@@ -58,7 +58,9 @@ namespace Utilities
                 if (process.Start())
                 {
                     processID = process.Id;
-                    processName = process.ProcessName;
+                    // The name the running process reports (its file name without extension);
+                    // read from the new process now, it may still be that of its parent.
+                    processName = Path.GetFileNameWithoutExtension(startInfo.FileName);
                     return true;
                 }
                 return false;

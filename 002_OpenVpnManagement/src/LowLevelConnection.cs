@@ -61,7 +61,7 @@ namespace OpenVpnManagement
 		public void Connect(string address, int port)
 		{
 			_tcpClient = null;
-			// Up to five attempts with no delay, since the freshly started process may not yet be
+			// Up to five attempts a second apart, since the freshly started process may not yet be
 			// listening; the last failure is rethrown.
 			for (int i = 0; i < 5; i++)
 			{
@@ -76,6 +76,7 @@ namespace OpenVpnManagement
 						throw;
 					}
 					_tcpClient = null;
+					System.Threading.Thread.Sleep(1000);
 					continue;
 				}
 				break;

@@ -486,9 +486,10 @@ namespace TrayApplication
         case OpenVpnState.AssigningIPAddress:
           // The tunnel got an address, so the SMB share behind it is reachable now; mapping is
           // started only during Connecting or Reconnecting, so a Connected state does not map the
-          // drive twice.
+          // drive twice. A mapping kept through a reconnect is released first.
           if (_currentState == ConnectionState.Reconnecting || _currentState == ConnectionState.Connecting)
           {
+            DisconnectSmb();
             StartSmbConnect();
           }
           break;

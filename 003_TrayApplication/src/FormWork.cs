@@ -1253,7 +1253,7 @@ namespace TrayApplication
 		private string GetLogFolder()
 		{
 			// This is the same folder the loggers in the constructor use.
-			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALMELIA\\FenbeNix");
+			return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALMELIA"), "FenbeNix");
 		}
 
 		/// <summary>
