@@ -91,6 +91,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ResetOfTheCardReaderLoginThenAbortStopsAskingForTheCard()
+        {
+            Start(true);
+            Ui.WhenShown<FormOptions>(options =>
+            {
+                Ui.WhenShown<FormOptionsReset>(dialog =>
+                {
+                    Ui.Field<CheckBox>(dialog, "CheckBoxCredentials").Checked = false;
+                    Ui.Field<CheckBox>(dialog, "CheckBoxLanguage").Checked = false;
+                    Ui.Field<Button>(dialog, "ButtonOK").PerformClick();
+                });
+                Ui.Call(options, "ButtonReset_Click", options, EventArgs.Empty);
+                Ui.Field<Button>(options, "ButtonAbort").PerformClick();
+            });
+            Ui.Call(_form, "ShowOptionsForm");
+
+            Assert.True(GetCredentials());
+            Assert.Equal("stored", Ui.Field<string>(_form, "_userName"));
+        }
+
+        [Fact]
         public void WithoutTheCardReaderTheStoredCredentialsAreUsed()
         {
             Start(false);

@@ -73,6 +73,15 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutSavedCredentialsTheirFieldsStartDisabled()
+        {
+            var form = ShowOptions(new AlmeliaRegistry());
+            bool[] states = { Ui.Field<CheckBox>(form, "CheckBoxSaveCredentials").Checked, Ui.Field<TextBox>(form, "TextBoxUserName").Enabled, Ui.Field<TextBox>(form, "TextBoxPassword").Enabled };
+            form.Close();
+            Assert.Equal(new[] { false, false, false }, states);
+        }
+
+        [Fact]
         public void ResetPutsTheTickedOptionsBackToTheirDefaults()
         {
             var registry = new AlmeliaRegistry();

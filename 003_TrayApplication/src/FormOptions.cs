@@ -110,7 +110,7 @@ namespace TrayApplication
 
 		private void ButtonAbort_Click(object sender, EventArgs e)
 		{
-			Submitted = false;
+			// A save or reset made before is already stored and stays submitted.
 			Close();
 		}
 
@@ -188,6 +188,7 @@ namespace TrayApplication
 				}
 
 				Registry.Save();
+				Submitted = true;
 				// Reload the controls so they show the values just reset and saved.
 				FillForm();
 			}
