@@ -34,6 +34,9 @@ export DRIVE_ROOT=${DRIVE_ROOT:-$run/drives} OPEN_LOG=${OPEN_LOG:-$run/opened.tx
 export PATH="$run/stubs-bin:$PATH" MONO_IOMAP=all MONO_CONFIG="$run/mono.config"
 case "${LANG:-C}" in C|C.*|POSIX) export LANG=en_US.UTF-8 ;; esac
 mkdir -p "$DRIVE_ROOT"
+# HKEY_USERS as Windows has it: the user's own store (HKEY_CURRENT_USER) is one of its hives.
+users=${MONO_REGISTRY_PATH:-/etc/mono/registry}/Users
+{ mkdir -p "$users" && ln -sfn "$HOME/.mono/registry/CurrentUser" "$users/$(id -un | tr '[:upper:]' '[:lower:]')"; } 2>/dev/null || true
 if [ -z "${DISPLAY:-}" ]; then
     export DISPLAY=:${DISPLAY_NUMBER:-77}
     Xvfb "$DISPLAY" -screen 0 1024x768x24 >/dev/null 2>&1 &
