@@ -17,9 +17,11 @@ namespace Tests
         private readonly string _cardReader = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "oi");
         private readonly string _vpnConfig = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "config");
         private FormWork _form;
+        private readonly System.Globalization.CultureInfo _culture = System.Threading.Thread.CurrentThread.CurrentUICulture;
 
         public void Dispose()
         {
+            System.Threading.Thread.CurrentThread.CurrentUICulture = _culture;
             Ui.Field<NotifyIcon>(_form, "TrayNotifyIcon").Visible = false;
             _form.Dispose();
             Environment.SetEnvironmentVariable("CARD_FILE", null);
@@ -36,7 +38,7 @@ namespace Tests
         /// <summary>
         /// Starts the status window with card reader login on and stored credentials.
         /// </summary>
-        private void Start(bool withCardReader, bool cardReaderLogin = true)
+        private void Start(bool withCardReader, bool cardReaderLogin = true, string language = "en-US")
         {
             if (withCardReader)
             {
@@ -47,7 +49,7 @@ namespace Tests
             }
             var registry = new AlmeliaRegistry();
             registry.UserRegistry.FirstRun = false;
-            registry.UserRegistry.Language = "en-US";
+            registry.UserRegistry.Language = language;
             registry.UserRegistry.CardReaderLogin = cardReaderLogin;
             registry.UserRegistry.UserName = "stored";
             registry.UserRegistry.Password = "pw";
@@ -140,6 +142,15 @@ namespace Tests
             Assert.StartsWith("Missing local components", message);
             Assert.Contains(" - openvpn.exe (" + Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "openVPN", "openvpn.exe") + ")", message);
             Assert.Equal(ConnectionState.NotConnected, Ui.Field<AlmeliaConnection>(_form, "_almeliaConnection").CurrentState);
+        }
+
+        [Fact]
+        public void AGermanLanguageGivesGermanMenuAndMessageTexts()
+        {
+            Start(false, false, "de-DE");
+            Assert.Equal("Beenden", Ui.Field<ToolStripMenuItem>(_form, "ContextItemExit").Text);
+            Directory.CreateDirectory(_vpnConfig);
+            Assert.Equal("Keine VPN-Konfigurationsdatei gefunden in " + _vpnConfig, ConnectWithVpn());
         }
     }
 }
