@@ -57,7 +57,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ManagementPortThatListensAMomentLaterIsStillReached()
+        public async System.Threading.Tasks.Task ManagementPortThatListensAMomentLaterIsStillReached()
         {
             var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             probe.Start();
@@ -67,7 +67,7 @@ namespace Tests
             string folder = UtilitiesTests.NewTempDirectory();
 
             new OpenVpnService(new Logger(folder, Logger.TypeOfLog.WithSmbViaVpnLog)).StartConnect(Configuration(port, folder));
-            using (var server = late.Result)
+            using (var server = await late)
             {
                 server.Send(">HOLD:Waiting for hold release:0");
                 Assert.Equal("log on", server.Receive());
