@@ -136,5 +136,41 @@ namespace Tests
                 Assert.Equal(OpenVpnState.Connected, service.State);
             }
         }
+
+        [Fact]
+        public void TcpConnectStateIsConnectingAndLaterStatesStillArrive()
+        {
+            using (var server = new ManagementServer())
+            {
+                var changes = new System.Collections.Concurrent.BlockingCollection<StateChangedEventArgs>();
+                var service = StartService(server);
+                service.StateChanged += (sender, args) => changes.Add(args);
+
+                server.Send(">STATE:1797178407,TCP_CONNECT,,,,,,");
+                server.Send(">STATE:1797178408,WAIT,,,,,,");
+                server.Send(">STATE:1797178409,ASSIGN_IP,,127.99.0.2,,,,");
+                StateChangedEventArgs change;
+                Assert.True(changes.TryTake(out change, 10000));
+                Assert.Equal(OpenVpnState.Connecting, change.NewState);
+                Assert.True(changes.TryTake(out change, 10000));
+                Assert.True(changes.TryTake(out change, 10000));
+                Assert.Equal(OpenVpnState.AssigningIPAddress, service.State);
+            }
+        }
+
+        [Fact]
+        public void LogLineKeepsTheCommasOfItsMessage()
+        {
+            using (var server = new ManagementServer())
+            {
+                var entries = new System.Collections.Concurrent.BlockingCollection<NewLogEntryEventArgs>();
+                StartService(server).NewLogEntry += (sender, args) => entries.Add(args);
+
+                server.Send(">LOG:1797178410,I,PUSH: Received control message: 'PUSH_REPLY,route-gateway 127.99.0.1,topology subnet'");
+                NewLogEntryEventArgs entry;
+                Assert.True(entries.TryTake(out entry, 10000));
+                Assert.Equal("PUSH: Received control message: 'PUSH_REPLY,route-gateway 127.99.0.1,topology subnet'", entry.Message);
+            }
+        }
     }
 }

@@ -314,10 +314,10 @@ namespace OpenVpnManagement
 					string[] logData = messageData.Split(',');
 					var logSeverity = LogSeverityFactory.GetLogSeverity(logData[1]);
 					string logMessage = string.Empty;
-					// Commas in the message are dropped when the fields are joined back together.
+					// The message fields are joined back together with the commas they had.
 					for (int i = 2; i < logData.Length; i++)
 					{
-						logMessage += logData[i];
+						logMessage += (i > 2 ? "," : "") + logData[i];
 					}
 					InvokeNewLogEntry(logSeverity, logMessage);
 

@@ -16,6 +16,7 @@ namespace OpenVpnManagement
 				case "RESOLVE":
 					return OpenVpnState.ResolvingServer;
 				case "CONNECTING":
+				case "TCP_CONNECT":
 					return OpenVpnState.Connecting;
 				case "WAIT":
 					return OpenVpnState.WaitingForInitialServerResponse;
@@ -34,7 +35,7 @@ namespace OpenVpnManagement
 				case "EXITING":
 					return OpenVpnState.Exiting;
 				default:
-					// Unknown names throw, so a newer tunnel state name fails inside the receive
+					// Other names throw, so a state name not listed here fails inside the receive
 					// handler.
 					throw new NotSupportedException("State text \"" + stateText + "\" is not supported");
 			}
