@@ -313,12 +313,8 @@ namespace OpenVpnManagement
 				case "LOG":
 					string[] logData = messageData.Split(',');
 					var logSeverity = LogSeverityFactory.GetLogSeverity(logData[1]);
-					string logMessage = string.Empty;
 					// The message fields are joined back together with the commas they had.
-					for (int i = 2; i < logData.Length; i++)
-					{
-						logMessage += (i > 2 ? "," : "") + logData[i];
-					}
+					string logMessage = string.Join(",", logData, 2, logData.Length - 2);
 					InvokeNewLogEntry(logSeverity, logMessage);
 
 					// Only an exact fatal-only severity triggers this; a line with fatal plus
