@@ -65,10 +65,7 @@ namespace Tests
                 Assert.NotNull(icon);
             }
             string opened = Path.Combine(root, "opened.txt");
-            for (int i = 0; i < 50 && !(File.Exists(opened) && File.ReadAllText(opened).EndsWith("\n")); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            UtilitiesTests.WaitUntil(() => File.Exists(opened) && File.ReadAllText(opened).EndsWith("\n"), 50);
             Assert.Equal("Y:/users/bob/", File.ReadAllText(opened).Trim());
 
             connection.StartDisconnect();

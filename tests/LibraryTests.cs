@@ -47,16 +47,10 @@ namespace Tests
             Assert.True(elevation.Process_Start(out processID, out processName, startInfo, FileHash.ComputeMD5HashSwapped("/bin/sleep")));
             Assert.True(processID > 0);
             // Right after the start the name may still be the one before the exec.
-            for (int i = 0; i < 50 && elevation.Process_HasExited(processID, processName); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            UtilitiesTests.WaitUntil(() => !elevation.Process_HasExited(processID, processName), 50);
             Assert.False(elevation.Process_HasExited(processID, processName));
             Assert.True(elevation.Process_Kill(processID, processName));
-            for (int i = 0; i < 50 && !elevation.Process_HasExited(processID, processName); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            UtilitiesTests.WaitUntil(() => elevation.Process_HasExited(processID, processName), 50);
             Assert.True(elevation.Process_HasExited(processID, processName));
         }
     }

@@ -117,10 +117,7 @@ namespace Tests
         }
             private static void WaitUntilDone(Synchronizer synchronizer)
         {
-            for (int i = 0; i < 100 && synchronizer.IsSynchronizing(); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            UtilitiesTests.WaitUntil(() => !synchronizer.IsSynchronizing(), 100);
             Assert.False(synchronizer.IsSynchronizing());
         }
 
@@ -160,10 +157,7 @@ namespace Tests
             Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.Synchronize(registry, "bob", "secret"));
             // The copy ends unobserved: nothing asks the synchronizer before the next tick.
             string copied = Path.Combine(registry.UserRegistry.SyncDestinationDirectory, "a.txt");
-            for (int i = 0; i < 100 && !File.Exists(copied); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-            }
+            UtilitiesTests.WaitUntil(() => File.Exists(copied), 100);
             System.Threading.Thread.Sleep(1000);
 
             registry.UserRegistry.SyncLastSuccessfulStart = DateTime.Today.AddDays(-1);

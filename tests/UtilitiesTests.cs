@@ -14,6 +14,17 @@ namespace Tests
             return path;
         }
 
+        /// <summary>
+        /// Polls the condition every 100 ms until it holds or the tries are used up.
+        /// </summary>
+        internal static void WaitUntil(Func<bool> condition, int tries)
+        {
+            for (int i = 0; i < tries && !condition(); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+
         [Fact]
         public void FireCallsEverySubscriberAndLogsTheOneThatThrows()
         {
