@@ -148,6 +148,7 @@ namespace Tests
 
                 server.Send(">STATE:1797178407,TCP_CONNECT,,,,,,");
                 server.Send(">STATE:1797178408,WAIT,,,,,,");
+                server.Send(">STATE:1797178408,AUTH_PENDING,,,,,,");
                 server.Send(">STATE:1797178409,ASSIGN_IP,,127.99.0.2,,,,");
                 StateChangedEventArgs change;
                 Assert.True(changes.TryTake(out change, 10000));
@@ -156,6 +157,34 @@ namespace Tests
                 Assert.True(changes.TryTake(out change, 10000));
                 Assert.Equal(OpenVpnState.AssigningIPAddress, service.State);
             }
+        }
+
+        [Fact]
+        public void ManagementConnectionReportsItsEndWhenClosedByEitherSide()
+        {
+            var ends = new System.Collections.Concurrent.BlockingCollection<DisconnectedEventArgs>();
+            DisconnectedEventArgs end;
+            using (var server = new ManagementServer())
+            {
+                var connection = new LowLevelConnection();
+                var received = new System.Threading.ManualResetEventSlim();
+                connection.ReceivedData += (sender, args) => received.Set();
+                connection.Disconnected += (sender, args) => ends.Add(args);
+                connection.Connect("127.0.0.1", server.Port);
+                server.Send(">INFO:waiting");
+                Assert.True(received.Wait(5000));
+                connection.Disconnect();
+                Assert.True(ends.TryTake(out end, 5000));
+            }
+            using (var server = new ManagementServer())
+            {
+                var connection = new LowLevelConnection();
+                connection.Disconnected += (sender, args) => ends.Add(args);
+                connection.Connect("127.0.0.1", server.Port);
+                server.Send(">INFO:waiting");
+            }
+            Assert.True(ends.TryTake(out end, 5000));
+            Assert.IsType<IOException>(end.Error);
         }
 
         [Fact]

@@ -3,7 +3,7 @@ using System;
 namespace OpenVpnManagement
 {
 	/// <summary>
-	/// Error is always null here, since the public constructor passes null.
+	/// Error is the failure that ended the connection, or null.
 	/// </summary>
 	public class DisconnectedEventArgs : EventArgs
 	{
@@ -12,7 +12,7 @@ namespace OpenVpnManagement
 		{
 		}
 		
-		private DisconnectedEventArgs(Exception error)
+		internal DisconnectedEventArgs(Exception error)
 		{
 			Error = error;
 		}

@@ -29,7 +29,7 @@ namespace OpenVpnManagement
 		}
 
 		/// <summary>
-		/// Disconnect only requests cancellation; the socket closes when the worker finishes.
+		/// Disconnect requests cancellation and closes the socket, which ends a blocked read.
 		/// </summary>
 		~LowLevelConnection()
 		{
@@ -52,9 +52,14 @@ namespace OpenVpnManagement
 		{
 			if (_worker != null)
 			{
-				// Cancellation is only checked between lines, so a blocked ReadLine keeps running
-				// until a line arrives or the stream ends.
+				// Cancellation is only checked between lines; closing the client ends a blocked
+				// ReadLine as well.
 				_worker.CancelAsync();
+			}
+
+			if (_tcpClient != null)
+			{
+				_tcpClient.Close();
 			}
 		}
 
@@ -112,12 +117,18 @@ namespace OpenVpnManagement
 			{
 				_tcpClient.Close();
 			}
+
+			var temp = Disconnected;
+			if (temp != null)
+			{
+				temp(this, new DisconnectedEventArgs(e.Error));
+			}
 		}
 
 		private void OnWorkerWork(object sender, DoWorkEventArgs e)
 		{
 			// End of stream is turned into an exception so the worker stops; the completion
-			// handler then closes the writer and client.
+			// handler then closes the writer and client and raises Disconnected with the error.
 			using (StreamReader sr = new StreamReader(_tcpClient.GetStream()))
 			{
 				while (!_worker.CancellationPending)

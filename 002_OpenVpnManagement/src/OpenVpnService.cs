@@ -304,9 +304,16 @@ namespace OpenVpnManagement
 				case "STATE":
 					string[] stateData = messageData.Split(',');
 					OpenVpnState oldState = _currentState;
-					// Expects at least five comma fields; a shorter line throws, and an unknown
-					// state name throws NotSupportedException.
-					_currentState = OpenVpnStateFactory.GetState(stateData[1]);
+					// Expects at least five comma fields; a shorter line throws, and a line with a
+					// state name the factory does not know is ignored.
+					try
+					{
+						_currentState = OpenVpnStateFactory.GetState(stateData[1]);
+					}
+					catch (NotSupportedException)
+					{
+						break;
+					}
 					string newDescription = stateData[2] + ";" + stateData[3] + ";" + stateData[4];
 					InvokeStateChanged(new StateChangedEventArgs(oldState, _currentState, newDescription));
 					break;

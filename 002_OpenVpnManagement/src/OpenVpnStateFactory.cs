@@ -35,8 +35,7 @@ namespace OpenVpnManagement
 				case "EXITING":
 					return OpenVpnState.Exiting;
 				default:
-					// Other names throw, so a state name not listed here fails inside the receive
-					// handler.
+					// Other names throw; the receive handler ignores a state line that names one.
 					throw new NotSupportedException("State text \"" + stateText + "\" is not supported");
 			}
 		}
