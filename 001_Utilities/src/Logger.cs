@@ -110,7 +110,7 @@ namespace Utilities
                 {
                     if (fileInfo.Extension == LogFileExtension) // only .log
                     {
-                        if (LogFiles.Count > MaximumLogFileCount)
+                        if (LogFiles.Count >= MaximumLogFileCount)
                         {
                             break; // stopp sorting (mulitple .log files exist)
                         }
@@ -149,9 +149,10 @@ namespace Utilities
         }
         private void Write(LogEntry entry)
         {
-            StreamWriter writer = UsedLogFile.AppendText();
-            writer.Write(entry.ToString() + Environment.NewLine); // with \r\n because of notepad
-            writer.Close();
+            using (StreamWriter writer = UsedLogFile.AppendText())
+            {
+                writer.Write(entry.ToString() + Environment.NewLine); // with \r\n because of notepad
+            }
         }
 
         private void CheckFiles()

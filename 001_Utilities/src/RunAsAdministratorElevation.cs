@@ -159,10 +159,9 @@ namespace Utilities
             {
                 if (IsAdministrator())
                 {
-                    RegistryKey registrySubKey;
+                    RegistryKey registrySubKey = null;
                     try
                     {
-                        registrySubKey = null;
                         registrySubKey = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\DriveIcons\" + Char.ToUpperInvariant(device));
                         registrySubKey.SetValue(@"Created by ALMELIA HiDrive", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), RegistryValueKind.String);
                         registrySubKey.Close();
@@ -173,6 +172,11 @@ namespace Utilities
                     }
                     catch
                     {
+                        // A key left open by a failed write is released.
+                        if (registrySubKey != null)
+                        {
+                            registrySubKey.Close();
+                        }
                         return false;
                     }
                 }
@@ -204,10 +208,9 @@ namespace Utilities
             {
                 if (IsAdministrator())
                 {
-                    RegistryKey registrySubKey;
+                    RegistryKey registrySubKey = null;
                     try
                     {
-                        registrySubKey = null;
                         registrySubKey = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\DriveIcons");
                         registrySubKey.DeleteSubKeyTree(Char.ToUpperInvariant(device).ToString(), false);
                         registrySubKey.Close();
@@ -215,6 +218,11 @@ namespace Utilities
                     }
                     catch
                     {
+                        // A key left open by a failed write is released.
+                        if (registrySubKey != null)
+                        {
+                            registrySubKey.Close();
+                        }
                         return false;
                     }
                 }
