@@ -37,13 +37,22 @@ namespace TrayApplication.Support
                 // delete HKEY_USERS/XXX/Software/Almelia/HiDrive
                 try
                 {
-                    // clean up (delete) HiDrive folder
-                    registryKey2 =  Microsoft.Win32.Registry.Users.CreateSubKey(userKeys[userCount] + @"\Software\ALMELIA");
-                    // Passing false means a missing child key is not an error. DeleteSubKey still
-                    // throws if the child has subkeys of its own, which the catch below absorbs.
-                    registryKey2.DeleteSubKey("HiDrive", false);
-                    registryKey2.Close();
-                    registryKey.Close();
+                    // clean up (delete) HiDrive folder; a hive without the vendor key is only read
+                    registryKey2 =  Microsoft.Win32.Registry.Users.OpenSubKey(userKeys[userCount] + @"\Software\ALMELIA", true);
+                    if (registryKey2 != null)
+                    {
+                        try
+                        {
+                            // Passing false means a missing child key is not an error. DeleteSubKey
+                            // still throws if the child has subkeys of its own, which the catch
+                            // below absorbs.
+                            registryKey2.DeleteSubKey("HiDrive", false);
+                        }
+                        finally
+                        {
+                            registryKey2.Close();
+                        }
+                    }
                 }
                 catch
                 {
@@ -72,7 +81,10 @@ namespace TrayApplication.Support
                         {
                             // silent
                         }
+                    }
 
+                    if (registryKey != null)
+                    {
                         registryKey.Close();
                     }
                 }
@@ -94,8 +106,15 @@ namespace TrayApplication.Support
 
                         for (int subKey = 0; subKey < subKeys.Count(); subKey++)
                         {
-                            // check if this registry entry was created by HiDrive installation
-                            if (registryKey.OpenSubKey(subKeys[subKey]).GetValue("Created by ALMELIA HiDrive") != null)
+                            // check if this registry entry was created by HiDrive installation; an
+                            // entry that cannot be opened is skipped
+                            RegistryKey mountPointKey = registryKey.OpenSubKey(subKeys[subKey]);
+                            bool created = mountPointKey != null && mountPointKey.GetValue("Created by ALMELIA HiDrive") != null;
+                            if (mountPointKey != null)
+                            {
+                                mountPointKey.Close();
+                            }
+                            if (created)
                             {
                                 // cleanup
                                 try
@@ -139,7 +158,13 @@ namespace TrayApplication.Support
                     for (int subKey = 0; subKey < subKeys.Count(); subKey++)
                     {
                         // check if this registry entry was created by HiDrive installation
-                        if (registryKey.OpenSubKey(subKeys[subKey]).GetValue("Created by ALMELIA HiDrive") != null)
+                        RegistryKey driveIconKey = registryKey.OpenSubKey(subKeys[subKey]);
+                        bool created = driveIconKey != null && driveIconKey.GetValue("Created by ALMELIA HiDrive") != null;
+                        if (driveIconKey != null)
+                        {
+                            driveIconKey.Close();
+                        }
+                        if (created)
                         {
                             // cleanup
                             try
@@ -208,7 +233,10 @@ namespace TrayApplication.Support
                     {
                         // silent
                     }
+                }
 
+                if (registryKey != null)
+                {
                     registryKey.Close();
                 }
             }
