@@ -16,6 +16,7 @@ namespace Tests
     public class ConnectionTests
     {
         private const string DriveIcons = @"Software\Microsoft\Windows\CurrentVersion\Explorer\DriveIcons\Y";
+        private const string OtherShare = @"Software\Microsoft\Windows\CurrentVersion\Explorer\MountPoints2\##localhost#other";
 
         private static AlmeliaConnection NewConnection(BlockingCollection<string> states)
         {
@@ -45,9 +46,8 @@ namespace Tests
         [Fact]
         public void ConnectMapsTheDriveAndSetsItsIconDisconnectRemovesBoth()
         {
-            // Failed connections of other tests reset their drive icons from the finalizer.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            Registry.CurrentUser.DeleteSubKeyTree(OtherShare, false);
+            Registry.CurrentUser.CreateSubKey(OtherShare).Close();
             string root = UtilitiesTests.NewTempDirectory();
             Directory.CreateDirectory(Path.Combine(root, "localhost/drive/users/bob"));
             Environment.SetEnvironmentVariable("DRIVE_ROOT", root);
@@ -67,6 +67,20 @@ namespace Tests
             string opened = Path.Combine(root, "opened.txt");
             UtilitiesTests.WaitUntil(() => File.Exists(opened) && File.ReadAllText(opened).EndsWith("\n"), 50);
             Assert.Equal("Y:/users/bob/", File.ReadAllText(opened).Trim());
+            using (RegistryKey other = Registry.CurrentUser.OpenSubKey(OtherShare))
+            {
+                Assert.Null(other.GetValue("_LabelFromReg"));
+            }
+
+            // A second connection to the letter in use fails and leaves the drive as it is.
+            var second = NewConnection(states);
+            Connect(second, "http://localhost/drive", "Y:");
+            Assert.Equal("Connecting", Next(states));
+            Assert.StartsWith("NotConnected 85: ", Next(states));
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.True(Directory.Exists("Y:/users/bob"));
+            Assert.NotNull(Registry.LocalMachine.OpenSubKey(DriveIcons));
 
             connection.StartDisconnect();
             Assert.Equal("Disconnecting", Next(states));
@@ -74,6 +88,61 @@ namespace Tests
             Assert.Equal(ConnectionState.NotConnected, connection.CurrentState);
             Assert.False(Directory.Exists("Y:/users/bob"));
             Assert.Null(Registry.LocalMachine.OpenSubKey(DriveIcons));
+            Assert.NotNull(Registry.CurrentUser.OpenSubKey(OtherShare));
+            Registry.CurrentUser.DeleteSubKeyTree(OtherShare);
+        }
+
+        /// <summary>
+        /// Holds what the workers post until the test runs it, as a busy window thread would.
+        /// </summary>
+        private sealed class HeldContext : System.Threading.SynchronizationContext
+        {
+            internal readonly BlockingCollection<Action> Posted = new BlockingCollection<Action>();
+
+            public override void Post(System.Threading.SendOrPostCallback callback, object state)
+            {
+                Posted.Add(() => callback(state));
+            }
+
+            internal void RunNext()
+            {
+                Action posted;
+                Assert.True(Posted.TryTake(out posted, 10000), "nothing posted");
+                posted();
+            }
+        }
+
+        [Fact]
+        public void DisconnectBeforeTheConnectResultArrivesStillRemovesTheDrive()
+        {
+            string root = UtilitiesTests.NewTempDirectory();
+            Directory.CreateDirectory(Path.Combine(root, "localhost/drive"));
+            Environment.SetEnvironmentVariable("DRIVE_ROOT", root);
+            var states = new BlockingCollection<string>();
+            var connection = NewConnection(states);
+            var context = new HeldContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                Connect(connection, "http://localhost/drive", "W:");
+                Assert.Equal("Connecting", Next(states));
+                Action connected;
+                Assert.True(context.Posted.TryTake(out connected, 10000));
+                Assert.True(Directory.Exists("W:"));
+
+                connection.StartDisconnect();
+                Assert.Equal("Disconnecting", Next(states));
+                // The disconnect worker is waiting for the connect worker when its result arrives.
+                System.Threading.Thread.Sleep(1000);
+                connected();
+                context.RunNext();
+                Assert.Equal("NotConnected", Next(states));
+                Assert.False(Directory.Exists("W:"));
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            }
         }
 
         [Fact]
@@ -112,7 +181,6 @@ namespace Tests
             var states = new BlockingCollection<string>();
             var connection = NewConnection(states);
 
-            // Another letter: the failed connection's finalizer cancels its letter later on.
             Connect(connection, "http://localhost/missing", "X:");
             Assert.Equal("Connecting", Next(states));
             Assert.Equal("NotConnected The network path was not found.", Next(states));

@@ -114,6 +114,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AStateSetWhileADialogIsOpenStaysInTheMenu()
+        {
+            Start(false, false);
+            Ui.WhenShown<FormAbout>(about =>
+            {
+                Ui.Call(_form, "SetStateConnected");
+                about.Close();
+            });
+            Ui.Call(_form, "ContextItemAbout_Click", _form, EventArgs.Empty);
+            Assert.True(Ui.Field<ToolStripMenuItem>(_form, "ContextItemDisconnect").Enabled);
+            Assert.False(Ui.Field<ToolStripMenuItem>(_form, "ContextItemOptions").Enabled);
+        }
+
+        [Fact]
         public void WithoutTheCardReaderTheStoredCredentialsAreUsed()
         {
             Start(false);

@@ -164,6 +164,24 @@ namespace Tests
             Assert.Equal(Synchronizer.ErrorCodes.OK, synchronizer.TimerTick(registry, "bob", "secret"));
         }
 
+        [Fact]
+        public void AnUnreadableTimeConfirmedWithOkIsStoredAsTheDefault()
+        {
+            var registry = new AlmeliaRegistry();
+            registry.UserRegistry.SyncTime = new TimeSpan(7, 5, 0);
+            var form = new FormSynchronization(registry, Ui.Messages, "", false);
+            form.Show();
+            Ui.Field<System.Windows.Forms.CheckBox>(form, "CheckBoxTimerActive").Checked = true;
+            Ui.Field<System.Windows.Forms.TextBox>(form, "TextBoxTime").Text = "xx";
+            Ui.WhenShown<System.Windows.Forms.Form>(message => message.Close(), "MessageBoxForm");
+            Ui.Field<System.Windows.Forms.Button>(form, "ButtonOK").PerformClick();
+
+            var stored = new AlmeliaRegistry();
+            Assert.True(stored.Load());
+            Assert.True(stored.UserRegistry.SyncActive);
+            Assert.Equal(TrayApplication.Properties.Settings.Default.SyncTime, stored.UserRegistry.SyncTime);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

@@ -25,14 +25,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs the action on the modal dialog of type T as soon as it is shown.
+        /// Runs the action on the modal dialog of type T (or of the named type) as soon as it is shown.
         /// </summary>
-        internal static void WhenShown<T>(Action<T> action) where T : Form
+        internal static void WhenShown<T>(Action<T> action, string typeName = null) where T : Form
         {
             var timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (typeName == null || f.GetType().Name == typeName));
                 if (form != null)
                 {
                     timer.Stop();

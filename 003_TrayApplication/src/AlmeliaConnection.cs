@@ -313,9 +313,8 @@ namespace TrayApplication
     {
       if (_smbConnectWorker != null && _smbConnectWorker.IsBusy)
       {
-        // Poll until the in-flight connect worker finishes instead of tearing down now; that
-        // worker's DoWork sees the Disconnecting state after creating the connection and calls
-        // DisconnectAll itself, so disconnecting here too would race on _networkConnection.
+        // Poll until the in-flight connect worker finishes instead of tearing down now, since
+        // disconnecting while it still builds the connection would race on _networkConnection.
         while (_smbConnectWorker != null && _smbConnectWorker.IsBusy)
         {
           // The wait per loop reuses the Explorer delay, so a delay of 0 makes this loop spin
@@ -323,10 +322,10 @@ namespace TrayApplication
           System.Threading.Thread.Sleep(_windowsExplorerTimeInMS);
         }
       }
-      else
-      {
-        DisconnectAll();
-      }
+      // A worker that saw the Disconnecting state has already torn down, and each step skips
+      // what is gone; one that passed its check before the disconnect began left its connection
+      // to this call.
+      DisconnectAll();
     }
 
     /// <summary>

@@ -154,7 +154,6 @@ namespace TrayApplication
 			this.DropDownLanguages.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.DropDownLanguages.FormattingEnabled = true;
 			this.DropDownLanguages.Name = "DropDownLanguages";
-			this.DropDownLanguages.Sorted = true;
 			this.DropDownLanguages.ValueMember = "Value";
 			// 
 			// CheckBoxOpenFolderAfterLogin

@@ -81,9 +81,9 @@ namespace TrayApplication
 
 			foreach (DriveInfo drive in listOfDrives)
 			{
-				// Only letters with no root directory are offered, so a letter already in use,
-				// even the one this tool maps, is missing from the list.
-				if (drive.DriveType == DriveType.NoRootDirectory)
+				// Only letters with no root directory are offered, and the saved letter, so the
+				// letter this tool maps stays in the list while it is in use.
+				if (drive.DriveType == DriveType.NoRootDirectory || char.ToUpper(drive.Name[0]) == Registry.UserRegistry.DriveLetter)
 				{
 					DropDownDriveLetter.Items.Add(drive.Name.Substring(0, 1).ToUpper() + ":");
 				}
@@ -105,6 +105,8 @@ namespace TrayApplication
 				LanguageDropDownItem itm = new LanguageDropDownItem(ci);
 				languages.Add(itm);
 			}
+			// A bound combo box cannot sort itself, so the list is sorted by the shown name.
+			languages.Sort((first, second) => string.Compare(first.Name, second.Name, StringComparison.CurrentCulture));
 			DropDownLanguages.DataSource = languages;
 		}
 
@@ -192,6 +194,7 @@ namespace TrayApplication
 				// Reload the controls so they show the values just reset and saved.
 				FillForm();
 			}
+			dlg.Dispose();
 		}
 
 		private void CheckBoxSaveCredentials_CheckedChanged(object sender, EventArgs e)
@@ -226,9 +229,9 @@ namespace TrayApplication
 				TextBoxWebDavPath.Text = Settings.Default.WebDavPath;
 			}
 
-			// The saved letter is selected only if it is still free. Otherwise the default letter
-			// is used, and failing that the first item, which is the lowest free letter since the
-			// list is sorted.
+			// The saved letter is listed even while in use, so it stays selected. Otherwise the
+			// default letter is used, and failing that the first item, which is the lowest free
+			// letter since the list is sorted.
 			if (Registry.UserRegistry.DriveLetter.ToString().Length > 0 && DropDownDriveLetter.FindStringExact(Registry.UserRegistry.DriveLetter + ":") >= 0)
 			{
 				DropDownDriveLetter.SelectedIndex = DropDownDriveLetter.FindStringExact(Registry.UserRegistry.DriveLetter + ":");

@@ -29,6 +29,11 @@ namespace TrayApplication
 
 		private ButtonSpecialType _buttonSpecialType;
 		private bool _cardReaderLogin;
+		/// <summary>
+		/// Set when a state sets the context menu, so ShowForm keeps what a state set during its
+		/// dialog.
+		/// </summary>
+		private bool _contextMenuStateSet;
 		private Logger _commonLogger;
 		private ConnectionType _connectionLastUsedType;
 		private bool _openVpnAvailable;
@@ -740,6 +745,7 @@ namespace TrayApplication
 		/// </summary>
 		private void EnableContextMenuNoItems()
 		{
+			_contextMenuStateSet = true;
 			// check every item
 			foreach (ToolStripItem item in TrayContextMenu.Items)
 			{
@@ -977,6 +983,7 @@ namespace TrayApplication
 		/// <summary>
 		/// Shows the form modal and connects to the onclose event.
 		/// The main dialog (if visible) will get a new status.
+		/// The form is disposed once closed; callers read only its fields afterwards.
 		/// </summary>
 		/// <param name="showForm">The form which should be shown.</param>
 		/// <returns></returns>
@@ -988,8 +995,8 @@ namespace TrayApplication
 			// save context menu state
 			List<bool> contextMenuState = new List<bool>(); // no array -> foreach does not support changes in foreached object
 			// Enabled states are saved by position and restored by the same index. The menu's item
-			// list must not gain or lose items while the dialog is open. State changes made to the
-			// menu while the dialog is open are overwritten by the restore below.
+			// list must not gain or lose items while the dialog is open. A state that sets the menu
+			// while the dialog is open is kept instead of the saved states.
 			foreach (ToolStripItem item in TrayContextMenu.Items)
 			{
 				contextMenuState.Add(item.Enabled);
@@ -997,6 +1004,7 @@ namespace TrayApplication
 
 			// disable context menu (modal dialogs...) and save the other state
 			EnableContextMenuNoItems();
+			_contextMenuStateSet = false;
 
 			// show form with single click taskbar changes to the shown form
 			_showForm = showForm;
@@ -1005,6 +1013,7 @@ namespace TrayApplication
 
 			// go modal
 			dialogResult = showForm.ShowDialog(this);
+			showForm.Dispose();
 
 			// remove showform
 			_showForm = null;
@@ -1013,7 +1022,10 @@ namespace TrayApplication
 			int i = 0;
 			foreach (ToolStripItem item in TrayContextMenu.Items)
 			{
-				item.Enabled = contextMenuState[i];
+				if (!_contextMenuStateSet)
+				{
+					item.Enabled = contextMenuState[i];
+				}
 				i++;
 			}
 

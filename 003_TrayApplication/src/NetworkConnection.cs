@@ -52,12 +52,13 @@ namespace TrayApplication
                 RemoteName = networkName
             };
 
-            // A nonzero result throws, so no icon, label or folder step runs. The finalizer can
-            // still run on the partly built object and undo the drive.
+            // A nonzero result throws, so no icon, label or folder step runs. The finalizer is
+            // suppressed first, so it cannot undo a drive this object never mapped.
             var result = WNetAddConnection2(netResource, credentials.Password, credentials.UserName, 0);
 
             if (result != 0)
             {
+                GC.SuppressFinalize(this);
                 throw new Win32Exception(result);
             }
 
@@ -115,9 +116,10 @@ namespace TrayApplication
             {
                 try
                 {
-                    // For "Z:" and "\Docs" this gives "Z:\\Docs\", which the replace collapses to
-                    // "Z:\Docs\". It is opened only if it exists.
-                    var nextStartFileName = _driveLetter + "\\" + _openAfterLogin + "\\";
+                    // For "Z:" and "\Docs\" this gives "Z:\\Docs\", which the replace collapses to
+                    // "Z:\Docs\"; a file name stays without a separator after it. It is opened only if
+                    // it exists.
+                    var nextStartFileName = _driveLetter + "\\" + _openAfterLogin;
                     nextStartFileName = nextStartFileName.Replace(@"\\", @"\");
                     // Mono does not read a backslash after a drive letter as a separator.
                     nextStartFileName = nextStartFileName.Replace('\\', Path.DirectorySeparatorChar);
@@ -200,9 +202,9 @@ namespace TrayApplication
         /// <summary>
         /// Finds the MountPoints2 subkey Explorer keeps for this remote. It returns null when the
         /// network name is empty, when nothing matches or when any step throws. Example:
-        /// "\\srv\share" becomes "##srv#share" once slashes turn to '#'. Dropping "##" gives
-        /// "srv#share", and cutting at the first '#' leaves "srv", so the prefix searched is
-        /// "##srv".
+        /// "\\srv\share" becomes "##srv#share" once slashes turn to '#', and
+        /// "https://srv/dir" becomes "##srv#dir", which matches Explorer's
+        /// "##srv@SSL#DavWWWRoot#dir".
         /// </summary>
         private string GetMountPoint()
         {
@@ -218,14 +220,7 @@ namespace TrayApplication
                     lowerRemoteName = lowerRemoteName.Replace("https:", "");
                     lowerRemoteName = lowerRemoteName.Replace("\\", "#");
                     lowerRemoteName = lowerRemoteName.Replace("/", "#");
-                    lowerRemoteName = lowerRemoteName.Replace("##", "");
-
-                    if (lowerRemoteName.IndexOf('#') >= 0)
-                    {
-                        lowerRemoteName = lowerRemoteName.Remove(lowerRemoteName.IndexOf('#'));
-                    }
-
-                    lowerRemoteName = "##" + lowerRemoteName;
+                    lowerRemoteName = lowerRemoteName.TrimEnd('#');
 
                     using (
                         var mountPointKey =
@@ -235,9 +230,8 @@ namespace TrayApplication
                         var keys = mountPointKey.GetSubKeyNames();
                         foreach (string key in keys)
                         {
-                            // Both sides are lowered, and the first subkey for any share on the
-                            // same host is taken.
-                            if (key.ToLowerInvariant().StartsWith(lowerRemoteName))
+                            // Both sides are lowered, and only the subkey of this share is taken.
+                            if (key.ToLowerInvariant().Replace("@ssl", "").Replace("#davwwwroot", "") == lowerRemoteName)
                             {
                                 mountPoint = key;
                                 break;

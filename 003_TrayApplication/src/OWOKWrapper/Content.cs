@@ -320,10 +320,9 @@ namespace OWOKWrapper
             {
                 try
                 {
-                    // These names are checked directly in the executable's folder, not in the "oi"
-                    // subfolder.
-                    if ((File.Exists(System.IO.Path.Combine(Path, "OWOKWrapper32.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi32.dll")) == true))
+                    // The same files in the "oi" subfolder that the import loads, as for Login.
+                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper32.dll")) == true) &&
+                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi32.dll")) == true))
                     {
 
                         bRet = OWOK_ExtractCredentials_32(sourceText, sbUsername, sbUsername.Capacity, sbOneTimePassword, sbOneTimePassword.Capacity);
@@ -344,8 +343,8 @@ namespace OWOKWrapper
             {
                 try
                 {
-                    if ((File.Exists(System.IO.Path.Combine(Path, "OWOKWrapper64.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi64.dll")) == true))
+                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper64.dll")) == true) &&
+                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi64.dll")) == true))
                     {
                         bRet = OWOK_ExtractCredentials_64(sourceText, sbUsername, sbUsername.Capacity, sbOneTimePassword, sbOneTimePassword.Capacity);
                     }

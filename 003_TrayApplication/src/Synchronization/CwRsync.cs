@@ -42,7 +42,14 @@ namespace TrayApplication.Synchronization
         /// </summary>
         ~CwRsync()
         {
-            ProcessClose();
+            try
+            {
+                ProcessClose();
+            }
+            catch
+            {
+                // A job that ends between the check and the kill must not end the program.
+            }
         }
 
         private static string GetCwRsyncFilePath()
@@ -94,7 +101,9 @@ namespace TrayApplication.Synchronization
                         rsyncPath = path + "\\";
                         // Appending a backslash and taking the directory name strips a trailing
                         // file-name part, so the result is always a folder ending in a separator.
-                        rsyncPath = Path.GetDirectoryName(rsyncPath.Replace("\\\\", "\\")) + "\\";
+                        // A root such as "D:\" has no directory name and stays itself.
+                        rsyncPath = rsyncPath.Replace("\\\\", "\\");
+                        rsyncPath = (Path.GetDirectoryName(rsyncPath) ?? rsyncPath.TrimEnd('\\')) + "\\";
                         rsyncPath = ConvertToCygwinFilePath(rsyncPath);
                     }
                 }
@@ -144,7 +153,16 @@ namespace TrayApplication.Synchronization
                 }
                 catch
                 {
-                    // fall through
+                    // A plink that exits at once or refuses its input is stopped and released too.
+                    try
+                    {
+                        process.Kill();
+                    }
+                    catch
+                    {
+                        // not started or already ended
+                    }
+                    process.Close();
                 }
             }
 

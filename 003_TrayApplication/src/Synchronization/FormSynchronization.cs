@@ -112,8 +112,9 @@ namespace TrayApplication.Synchronization
         private void FillProperties()
         {
             Registry.UserRegistry.SyncActive = CheckBoxTimerActive.Checked;
-            // TimeSpan.Parse throws on text it cannot read. TextBoxTime_Leave normally rewrites
-            // the field to a valid value first.
+            // TimeSpan.Parse throws on text it cannot read, so the field is rewritten to a valid
+            // value first, also when OK was pressed without leaving it.
+            TextBoxTime_Leave(TextBoxTime, EventArgs.Empty);
             Registry.UserRegistry.SyncTime = TimeSpan.Parse(TextBoxTime.Text);
 
             Registry.UserRegistry.SyncSourceDirectory = TextBoxSourceDirectory.Text;
@@ -190,6 +191,7 @@ namespace TrayApplication.Synchronization
                 TextBoxSourceDirectory.Text = fileBrowserSourceDirectory.SelectedPath + "\\";
                 TextBoxSourceDirectory.Text = TextBoxSourceDirectory.Text.Replace("\\\\", "\\");
             }
+            fileBrowserSourceDirectory.Dispose();
         }
 
         private void ButtonDestinationDirectory_Click(object sender, EventArgs e)
@@ -223,6 +225,7 @@ namespace TrayApplication.Synchronization
                 TextBoxDestinationDirectory.Text = fileBrowserDestinationDirectory.SelectedPath + "\\";
                 TextBoxDestinationDirectory.Text = TextBoxDestinationDirectory.Text.Replace("\\\\", "\\");
             }
+            fileBrowserDestinationDirectory.Dispose();
         }
 
         protected override void Dispose(bool disposing)

@@ -41,13 +41,14 @@ namespace TrayApplication.Synchronization
             try
             {
                 // Availability is judged only by whether robocopy.exe can be launched. The probe
-                // process is left to run and is not waited on.
+                // process is left to run and is not waited on; only its handle is released.
                 if (p.Start())
                 {
                     result = true;
                 }
             }
             catch { }
+            p.Close();
 
             return result;
         }
@@ -121,7 +122,14 @@ namespace TrayApplication.Synchronization
         /// </summary>
         ~Robocopy()
         {
-            ProcessClose();
+            try
+            {
+                ProcessClose();
+            }
+            catch
+            {
+                // A copy that ends between the check and the kill must not end the program.
+            }
         }
 
         private ErrorCodes ProcessStart(string source, string destination, string arguments, bool showShell, string userName, string password)
@@ -236,12 +244,12 @@ namespace TrayApplication.Synchronization
 
             // Appending a separator then taking GetDirectoryName strips any trailing separator, so
             // "C:\Data\" and "C:\Data" both become "C:\Data". Collapsing doubled backslashes first
-            // keeps "C:\Data\\" from ending up as "C:\Data\". The same collapse also turns a
-            // leading "\\" of a network path into a single "\".
+            // keeps "C:\Data\\" from ending up as "C:\Data\". The first character is left out of
+            // the collapse, so the leading "\\" of a network path stays.
             source += "\\";
-            source = Path.GetDirectoryName(source.Replace("\\\\", "\\"));
+            source = Path.GetDirectoryName(source.Substring(0, 1) + source.Substring(1).Replace("\\\\", "\\"));
             destination += "\\";
-            destination = Path.GetDirectoryName(destination.Replace("\\\\", "\\"));
+            destination = Path.GetDirectoryName(destination.Substring(0, 1) + destination.Substring(1).Replace("\\\\", "\\"));
 
             string arguments = registry.UserRegistry.SyncRobocopyArguments;
             // /PURGE is added only for a forward run; a reversed run never deletes extra files in
