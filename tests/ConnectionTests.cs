@@ -97,18 +97,18 @@ namespace Tests
         /// </summary>
         private sealed class HeldContext : System.Threading.SynchronizationContext
         {
-            internal readonly BlockingCollection<Action> Posted = new BlockingCollection<Action>();
+            private readonly BlockingCollection<Action> _posted = new BlockingCollection<Action>();
 
             public override void Post(System.Threading.SendOrPostCallback callback, object state)
             {
-                Posted.Add(() => callback(state));
+                _posted.Add(() => callback(state));
             }
 
-            internal void RunNext()
+            internal Action Next()
             {
                 Action posted;
-                Assert.True(Posted.TryTake(out posted, 10000), "nothing posted");
-                posted();
+                Assert.True(_posted.TryTake(out posted, 10000), "nothing posted");
+                return posted;
             }
         }
 
@@ -126,8 +126,7 @@ namespace Tests
             {
                 Connect(connection, "http://localhost/drive", "W:");
                 Assert.Equal("Connecting", Next(states));
-                Action connected;
-                Assert.True(context.Posted.TryTake(out connected, 10000));
+                Action connected = context.Next();
                 Assert.True(Directory.Exists("W:"));
 
                 connection.StartDisconnect();
@@ -135,7 +134,7 @@ namespace Tests
                 // The disconnect worker is waiting for the connect worker when its result arrives.
                 System.Threading.Thread.Sleep(1000);
                 connected();
-                context.RunNext();
+                context.Next()();
                 Assert.Equal("NotConnected", Next(states));
                 Assert.False(Directory.Exists("W:"));
             }
