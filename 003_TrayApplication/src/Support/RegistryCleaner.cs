@@ -12,6 +12,18 @@ namespace TrayApplication.Support
     /// </summary>
     class RegistryCleaner
     {
+        /// <summary>
+        /// Whether the named subkey carries the program's marker value; a subkey that cannot be
+        /// opened counts as not created, and the opened one is closed again.
+        /// </summary>
+        private static bool IsCreatedByProgram(RegistryKey parent, string name)
+        {
+            using (RegistryKey key = parent.OpenSubKey(name))
+            {
+                return key != null && key.GetValue("Created by ALMELIA HiDrive") != null;
+            }
+        }
+
         public static void CleanAll()
         {
             RegistryKey registryKey = null;
@@ -106,15 +118,8 @@ namespace TrayApplication.Support
 
                         for (int subKey = 0; subKey < subKeys.Count(); subKey++)
                         {
-                            // check if this registry entry was created by HiDrive installation; an
-                            // entry that cannot be opened is skipped
-                            RegistryKey mountPointKey = registryKey.OpenSubKey(subKeys[subKey]);
-                            bool created = mountPointKey != null && mountPointKey.GetValue("Created by ALMELIA HiDrive") != null;
-                            if (mountPointKey != null)
-                            {
-                                mountPointKey.Close();
-                            }
-                            if (created)
+                            // check if this registry entry was created by HiDrive installation
+                            if (IsCreatedByProgram(registryKey, subKeys[subKey]))
                             {
                                 // cleanup
                                 try
@@ -158,13 +163,7 @@ namespace TrayApplication.Support
                     for (int subKey = 0; subKey < subKeys.Count(); subKey++)
                     {
                         // check if this registry entry was created by HiDrive installation
-                        RegistryKey driveIconKey = registryKey.OpenSubKey(subKeys[subKey]);
-                        bool created = driveIconKey != null && driveIconKey.GetValue("Created by ALMELIA HiDrive") != null;
-                        if (driveIconKey != null)
-                        {
-                            driveIconKey.Close();
-                        }
-                        if (created)
+                        if (IsCreatedByProgram(registryKey, subKeys[subKey]))
                         {
                             // cleanup
                             try
