@@ -9,9 +9,9 @@
 set -euo pipefail
 top=$(cd "$(dirname "$0")" && pwd)
 run=${RUN_DIR:-$top/run}
-[ -n "${NO_BUILD:-}" ] || dotnet build "$top/003_TrayApplication/TrayApplication.csproj" -nologo -v q
+[ -n "${NO_BUILD:-}" ] || dotnet build "$top/TrayApplication/TrayApplication.csproj" -nologo -v q
 mkdir -p "$run" "$run/stubs-bin" "$run/openVPN" "$run/config"
-cp -r "$top/003_TrayApplication/bin/Debug/net48/." "$run/"
+cp -r "$top/TrayApplication/bin/Debug/net48/." "$run/"
 gcc -shared -fPIC -o "$run/mpr.dll" "$top/stubs/mpr.c"
 ln -sf "$(command -v openvpn)" "$run/openVPN/openvpn.exe"
 vpn=${VPN_DIR:-$run/vpn}
