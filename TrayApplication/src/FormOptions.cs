@@ -186,7 +186,7 @@ namespace TrayApplication
 				if (dlg.language && Registry.UserRegistry.Language != CultureInfo.CurrentCulture.Name)
 				{
 					Registry.UserRegistry.Language = CultureInfo.CurrentCulture.Name;
-					MessageBox.Show(_resourceManager.GetString(Resources.RestartNeededForNewLangauge));
+					MessageBox.Show(_resourceManager.GetString(Resources.RestartNeededForNewLanguage));
 				}
 
 				Registry.Save();
@@ -332,7 +332,7 @@ namespace TrayApplication
 			if (DropDownLanguages.SelectedItem != null &&  Registry.UserRegistry.Language != ((LanguageDropDownItem)DropDownLanguages.SelectedItem).ToCultureCode())
 			{
 				Registry.UserRegistry.Language = ((LanguageDropDownItem)DropDownLanguages.SelectedItem).ToCultureCode();
-				MessageBox.Show(_resourceManager.GetString(Resources.RestartNeededForNewLangauge));
+				MessageBox.Show(_resourceManager.GetString(Resources.RestartNeededForNewLanguage));
 			}
 			// Any save clears the first-run flag.
 			Registry.UserRegistry.FirstRun = false;
@@ -358,7 +358,7 @@ namespace TrayApplication
 			}
 			string[] files = Directory.GetFiles(startup);
 
-			bool webDavAutoStartExists = false;
+			bool autoStartExists = false;
 
 			for (int i = 0; i < files.Count(); i++)
 			{
@@ -368,10 +368,10 @@ namespace TrayApplication
 					{
 						File.Delete(files[i]);
 					}
-					webDavAutoStartExists = true;
+					autoStartExists = true;
 				}
 			}
-			return webDavAutoStartExists;
+			return autoStartExists;
 		}
 
 		private bool CreateAutoStart()

@@ -113,7 +113,7 @@ namespace TrayApplication
 			_openVpnAvailable = File.Exists(GetOpenVpnExecutableFilePath());
 
 			// check webDav
-			_webDavAvailable = IsWebDabAvailable();
+			_webDavAvailable = IsWebDavAvailable();
 
 			// create almeliaConnection
 			_almeliaConnection = new AlmeliaConnection(_withSmbLogger, _withSmbViaVpnLogger, _withWebDavLogger, _resourceManager);
@@ -1325,12 +1325,12 @@ namespace TrayApplication
 		}
 
 		/// <summary>
-		/// Determines whether [is web dab available].
+		/// Determines whether WebDAV is available.
 		/// </summary>
 		/// <returns>
-		///   <c>true</c> if [is web dab available]; otherwise, <c>false</c>.
+		///   <c>true</c> if WebDAV is available; otherwise, <c>false</c>.
 		/// </returns>
-		private bool IsWebDabAvailable()
+		private bool IsWebDavAvailable()
 		{
 			// Only Win32NT versions 5.0 and 5.1 report false; every other version, including 5.2,
 			// reports true.

@@ -148,7 +148,7 @@ namespace OWOKWrapper
             ErrorCodes bRet = ErrorCodes.OK;
             // The libraries are looked up relative to the executable's folder, not the working
             // directory.
-            string Path = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
+            string applicationFolder = Path.GetDirectoryName(Application.ExecutablePath);
             // Each Capacity is passed as the buffer size, so the native side may write at most 500
             // characters here and 1000 for the error and protected text. Longer results depend on
             // the native side respecting that size.
@@ -166,8 +166,8 @@ namespace OWOKWrapper
                     // Both the wrapper and oi32.dll must be present in the "oi" subfolder.
                     // Checking first turns a missing file into NO_LOGIN instead of a load
                     // exception.
-                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper32.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi32.dll")) == true))
+                    if ((File.Exists(Path.Combine(applicationFolder, "oi\\oiWrapper32.dll")) == true) &&
+                         (File.Exists(Path.Combine(applicationFolder, "oi\\oi32.dll")) == true))
                     {
 
                         bRet = (ErrorCodes)OWOK_Login_Ext_32(culture, sbUsername, sbUsername.Capacity, sbOneTimePassword, sbOneTimePassword.Capacity, sbErrorText, sbErrorText.Capacity, sbProtectedText, sbProtectedText.Capacity);
@@ -190,8 +190,8 @@ namespace OWOKWrapper
             {
                 try
                 {
-                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper64.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi64.dll")) == true))
+                    if ((File.Exists(Path.Combine(applicationFolder, "oi\\oiWrapper64.dll")) == true) &&
+                         (File.Exists(Path.Combine(applicationFolder, "oi\\oi64.dll")) == true))
                     {
                         // The 64-bit path follows the same rules with oiWrapper64.dll and
                         // oi64.dll.
@@ -237,7 +237,7 @@ namespace OWOKWrapper
         {
             // This method has the same flow as LoginExt, but without the protected text buffer.
             ErrorCodes bRet = ErrorCodes.OK;
-            string Path = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
+            string applicationFolder = Path.GetDirectoryName(Application.ExecutablePath);
             StringBuilder sbUsername = new StringBuilder(500);
             StringBuilder sbOneTimePassword = new StringBuilder(500);
             StringBuilder sbErrorText = new StringBuilder(1000);
@@ -248,8 +248,8 @@ namespace OWOKWrapper
                 {
                     // Both files must exist in the "oi" subfolder under the executable's folder,
                     // or the result is NO_LOGIN.
-                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper32.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi32.dll")) == true))
+                    if ((File.Exists(Path.Combine(applicationFolder, "oi\\oiWrapper32.dll")) == true) &&
+                         (File.Exists(Path.Combine(applicationFolder, "oi\\oi32.dll")) == true))
                     {
 
                         bRet = (ErrorCodes)OWOK_Login_32(culture, sbUsername, sbUsername.Capacity, sbOneTimePassword, sbOneTimePassword.Capacity, sbErrorText, sbErrorText.Capacity);
@@ -272,8 +272,8 @@ namespace OWOKWrapper
             {
                 try
                 {
-                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper64.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi64.dll")) == true))
+                    if ((File.Exists(Path.Combine(applicationFolder, "oi\\oiWrapper64.dll")) == true) &&
+                         (File.Exists(Path.Combine(applicationFolder, "oi\\oi64.dll")) == true))
                     {
                         bRet = (ErrorCodes)OWOK_Login_64(culture, sbUsername, sbUsername.Capacity, sbOneTimePassword, sbOneTimePassword.Capacity, sbErrorText, sbErrorText.Capacity);
                     }
@@ -312,7 +312,7 @@ namespace OWOKWrapper
             // The result is false when the files are missing, when any exception occurs, or when
             // the native call reports failure. No error text is produced in any of these cases.
             bool bRet = false;
-            string Path = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
+            string applicationFolder = Path.GetDirectoryName(Application.ExecutablePath);
             StringBuilder sbUsername = new StringBuilder(500);
             StringBuilder sbOneTimePassword = new StringBuilder(500);
             
@@ -321,8 +321,8 @@ namespace OWOKWrapper
                 try
                 {
                     // The same files in the "oi" subfolder that the import loads, as for Login.
-                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper32.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi32.dll")) == true))
+                    if ((File.Exists(Path.Combine(applicationFolder, "oi\\oiWrapper32.dll")) == true) &&
+                         (File.Exists(Path.Combine(applicationFolder, "oi\\oi32.dll")) == true))
                     {
 
                         bRet = OWOK_ExtractCredentials_32(sourceText, sbUsername, sbUsername.Capacity, sbOneTimePassword, sbOneTimePassword.Capacity);
@@ -343,8 +343,8 @@ namespace OWOKWrapper
             {
                 try
                 {
-                    if ((File.Exists(System.IO.Path.Combine(Path, "oi\\oiWrapper64.dll")) == true) &&
-                         (File.Exists(System.IO.Path.Combine(Path, "oi\\oi64.dll")) == true))
+                    if ((File.Exists(Path.Combine(applicationFolder, "oi\\oiWrapper64.dll")) == true) &&
+                         (File.Exists(Path.Combine(applicationFolder, "oi\\oi64.dll")) == true))
                     {
                         bRet = OWOK_ExtractCredentials_64(sourceText, sbUsername, sbUsername.Capacity, sbOneTimePassword, sbOneTimePassword.Capacity);
                     }

@@ -288,9 +288,9 @@ namespace TrayApplication.Properties {
         /// <summary>
         ///   Sucht eine lokalisierte Zeichenfolge, die A restart is needed to change the language of the user interface e.  g. for the context menu ähnelt.
         /// </summary>
-        internal static string RestartNeededForNewLangauge {
+        internal static string RestartNeededForNewLanguage {
             get {
-                return ResourceManager.GetString("RestartNeededForNewLangauge", resourceCulture);
+                return ResourceManager.GetString("RestartNeededForNewLanguage", resourceCulture);
             }
         }
         

@@ -27,7 +27,7 @@ namespace TrayApplication.Support
         public static void CleanAll()
         {
             RegistryKey registryKey = null;
-            RegistryKey registryKey2 = null;
+            RegistryKey parentKey = null;
             string[] userKeys = null;
             string[] subKeys = null;
 
@@ -50,19 +50,19 @@ namespace TrayApplication.Support
                 try
                 {
                     // clean up (delete) HiDrive folder; a hive without the vendor key is only read
-                    registryKey2 =  Microsoft.Win32.Registry.Users.OpenSubKey(userKeys[userCount] + @"\Software\ALMELIA", true);
-                    if (registryKey2 != null)
+                    parentKey =  Microsoft.Win32.Registry.Users.OpenSubKey(userKeys[userCount] + @"\Software\ALMELIA", true);
+                    if (parentKey != null)
                     {
                         try
                         {
                             // Passing false means a missing child key is not an error. DeleteSubKey
                             // still throws if the child has subkeys of its own, which the catch
                             // below absorbs.
-                            registryKey2.DeleteSubKey("HiDrive", false);
+                            parentKey.DeleteSubKey("HiDrive", false);
                         }
                         finally
                         {
-                            registryKey2.Close();
+                            parentKey.Close();
                         }
                     }
                 }
@@ -83,11 +83,11 @@ namespace TrayApplication.Support
                         // cleanup (delete) ALMELIA folder
                         try
                         {
-                            registryKey2 = Microsoft.Win32.Registry.Users.CreateSubKey(userKeys[userCount] + @"\Software");
+                            parentKey = Microsoft.Win32.Registry.Users.CreateSubKey(userKeys[userCount] + @"\Software");
                             // The tree delete is used only on a key already checked to be empty,
                             // so it removes just that one key.
-                            registryKey2.DeleteSubKeyTree("ALMELIA", false);
-                            registryKey2.Close();
+                            parentKey.DeleteSubKeyTree("ALMELIA", false);
+                            parentKey.Close();
                         }
                         catch
                         {
@@ -127,9 +127,9 @@ namespace TrayApplication.Support
                                     // A writable handle is reopened per match and closed right
                                     // after. The read-only handle stays open for the rest of the
                                     // loop.
-                                    registryKey2 = Microsoft.Win32.Registry.Users.CreateSubKey(userKeys[userCount] + @"\Software\Microsoft\Windows\CurrentVersion\Explorer\MountPoints2");
-                                    registryKey2.DeleteSubKeyTree(subKeys[subKey], false);
-                                    registryKey2.Close();
+                                    parentKey = Microsoft.Win32.Registry.Users.CreateSubKey(userKeys[userCount] + @"\Software\Microsoft\Windows\CurrentVersion\Explorer\MountPoints2");
+                                    parentKey.DeleteSubKeyTree(subKeys[subKey], false);
+                                    parentKey.Close();
                                 }
                                 catch
                                 {
@@ -168,9 +168,9 @@ namespace TrayApplication.Support
                             // cleanup
                             try
                             {
-                                registryKey2 = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\DriveIcons");
-                                registryKey2.DeleteSubKeyTree(subKeys[subKey], false);
-                                registryKey2.Close();
+                                parentKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\DriveIcons");
+                                parentKey.DeleteSubKeyTree(subKeys[subKey], false);
+                                parentKey.Close();
                             }
                             catch
                             {
@@ -201,9 +201,9 @@ namespace TrayApplication.Support
                 // block can succeed.
                 if (registryKey != null)
                 {
-                    registryKey2 = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\ALMELIA");
-                    registryKey2.DeleteSubKey("HiDrive", false);
-                    registryKey2.Close();
+                    parentKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\ALMELIA");
+                    parentKey.DeleteSubKey("HiDrive", false);
+                    parentKey.Close();
                     registryKey.Close();
                 }
             }
@@ -224,9 +224,9 @@ namespace TrayApplication.Support
                     // cleanup (delete) ALMELIA folder
                     try
                     {
-                        registryKey2 = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software");
-                        registryKey2.DeleteSubKeyTree("ALMELIA", false);
-                        registryKey2.Close();
+                        parentKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software");
+                        parentKey.DeleteSubKeyTree("ALMELIA", false);
+                        parentKey.Close();
                     }
                     catch
                     {

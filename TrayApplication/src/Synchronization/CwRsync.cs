@@ -278,17 +278,16 @@ namespace TrayApplication.Synchronization
                 {
                     if (_process.Start())
                     {
-                        int waitCouner;
                         ProcessAdd(_processSource, _processDestination, _process.Id);
-                        waitCouner = 8;
+                        int waitCounter = 8;
                         // Polls up to nine times at 500 ms, about 4.5 seconds; a job still running
                         // after that is reported as OK, while an early exit is judged by its exit
                         // code below.
                         do
                         {
                             Thread.Sleep(500);
-                            waitCouner--;
-                        } while (ProcessIsActive() && (waitCouner >= 0));
+                            waitCounter--;
+                        } while (ProcessIsActive() && (waitCounter >= 0));
 
                         if (ProcessIsActive())
                         {

@@ -57,7 +57,7 @@ namespace TrayApplication.Synchronization
 
         public AlmeliaRegistry Registry { get; set; }
 
-        private void FormOptions_Load(object sender, EventArgs e)
+        private void FormSynchronization_Load(object sender, EventArgs e)
         {
             FillForm();
         }
@@ -392,7 +392,7 @@ namespace TrayApplication.Synchronization
             Controls.Add(ButtonOKSynchronize);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             Name = "FormSynchronization";
-            Load += new EventHandler(FormOptions_Load);
+            Load += new EventHandler(FormSynchronization_Load);
             ResumeLayout(false);
             PerformLayout();
         }
