@@ -303,7 +303,7 @@ namespace TrayApplication
 			}
 
 			// Items look like "X:", so the first character is the letter.
-			Registry.UserRegistry.DriveLetter = Convert.ToChar(DropDownDriveLetter.SelectedItem.ToString()[0]);
+			Registry.UserRegistry.DriveLetter = DropDownDriveLetter.SelectedItem.ToString()[0];
 			Registry.UserRegistry.OpenFolderAfterLogin = CheckBoxOpenFolderAfterLogin.Checked;
 			Registry.UserRegistry.CardReaderLogin = CheckBoxCardReaderLogin.Checked;
 

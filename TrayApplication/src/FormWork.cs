@@ -104,10 +104,10 @@ namespace TrayApplication
 			_cardReaderLogin = Registry.UserRegistry.CardReaderLogin;
 
 			// set logger
-			_commonLogger = new Logger(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALMELIA"), "FenbeNix"), Logger.TypeOfLog.CommonLog);
-			_withSmbLogger = new Logger(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALMELIA"), "FenbeNix"), Logger.TypeOfLog.WithSmbLog);
-			_withSmbViaVpnLogger = new Logger(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALMELIA"), "FenbeNix"), Logger.TypeOfLog.WithSmbViaVpnLog);
-			_withWebDavLogger = new Logger(Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ALMELIA"), "FenbeNix"), Logger.TypeOfLog.WithWebDavLog);
+			_commonLogger = new Logger(GetLogFolder(), Logger.TypeOfLog.CommonLog);
+			_withSmbLogger = new Logger(GetLogFolder(), Logger.TypeOfLog.WithSmbLog);
+			_withSmbViaVpnLogger = new Logger(GetLogFolder(), Logger.TypeOfLog.WithSmbViaVpnLog);
+			_withWebDavLogger = new Logger(GetLogFolder(), Logger.TypeOfLog.WithWebDavLog);
 
 			// check openVpn
 			_openVpnAvailable = File.Exists(GetOpenVpnExecutableFilePath());
@@ -414,10 +414,8 @@ namespace TrayApplication
 		/// <param name="e">The event data.</param>
 		private void ContextItemLogfileFolder_Click(object sender, EventArgs e)
 		{
-			string strPath;
-
 			// prepare path variables, create folder (if not exists), open folder
-			strPath = GetLogFolder();
+			string strPath = GetLogFolder();
 			// The folder must exist before it is opened through the shell.
 			if (Directory.Exists(strPath) == false)
 			{
@@ -698,8 +696,8 @@ namespace TrayApplication
 			string systemInfo = "OSVersion:" + Environment.OSVersion.ToString() + Environment.NewLine +
 				"Platform:" + Environment.OSVersion.Platform.ToString() + Environment.NewLine +
 				"Version:" + Environment.OSVersion.Version.ToString() + Environment.NewLine +
-				"ServicePack:" + Environment.OSVersion.ServicePack.ToString() + Environment.NewLine +
-				"FenbeNix Version:" + Application.ProductVersion.ToString();
+				"ServicePack:" + Environment.OSVersion.ServicePack + Environment.NewLine +
+				"FenbeNix Version:" + Application.ProductVersion;
 			WriteLogEntry(Logger.TypeOfLogEntry.Information, systemInfo);
 
 			try

@@ -213,9 +213,7 @@ namespace TrayApplication
             {
                 if (!string.IsNullOrEmpty(_networkName))
                 {
-                    string lowerRemoteName = null;
-
-                    lowerRemoteName = _networkName.ToLowerInvariant();
+                    string lowerRemoteName = _networkName.ToLowerInvariant();
                     lowerRemoteName = lowerRemoteName.Replace("http:", "");
                     lowerRemoteName = lowerRemoteName.Replace("https:", "");
                     lowerRemoteName = lowerRemoteName.Replace("\\", "#");

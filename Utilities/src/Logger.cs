@@ -176,8 +176,7 @@ namespace Utilities
                     CheckFileOfDate(logFile, ref clearFile, ref oldestDate);
                 }
                 LogFiles.Remove(clearFile);
-                UsedLogFile = clearFile;
-                UsedLogFile = ClearFile(UsedLogFile);
+                UsedLogFile = ClearFile(clearFile);
                 LogFiles.Add(UsedLogFile);
             }
         }
@@ -221,8 +220,7 @@ namespace Utilities
         }
         private string GetNewFileName()
         {
-            string filename = LogName + UnderLine + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + UnderLine + DateTime.Now.Millisecond + LogFileExtension;
-            return filename;
+            return LogName + UnderLine + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + UnderLine + DateTime.Now.Millisecond + LogFileExtension;
         }
     }
 }

@@ -133,7 +133,7 @@ namespace TrayApplication.Synchronization
                 startInfo.UseShellExecute = false;
                 startInfo.RedirectStandardInput = true;
 
-                Process process = new System.Diagnostics.Process();
+                Process process = new Process();
                 process.StartInfo = startInfo;
 
                 try
@@ -383,8 +383,6 @@ namespace TrayApplication.Synchronization
 
         public ErrorCodes Synchronize(AlmeliaRegistry registry, string userName, string password)
         {
-            ErrorCodes errorCode = ErrorCodes.ERROR_UNKNOWN;
-
             string sourceDirectory = registry.UserRegistry.SyncSourceDirectory;
             string destinationDirectory = registry.UserRegistry.SyncDestinationDirectory;
             if (registry.UserRegistry.SyncReverseNextSynchronization)
@@ -422,9 +420,7 @@ namespace TrayApplication.Synchronization
                 arguments += "\"";
             }
 
-            errorCode = ProcessStart(sourceDirectory, destinationDirectory, arguments, registry.UserRegistry.SyncOutput, userName, password);
-
-            return errorCode;
+            return ProcessStart(sourceDirectory, destinationDirectory, arguments, registry.UserRegistry.SyncOutput, userName, password);
         }
 
         public bool IsSynchronizing()

@@ -127,7 +127,7 @@ namespace TrayApplication.Synchronization
             // is active.
             if (Registry.UserRegistry.SyncActive)
             {
-                Registry.UserRegistry.SyncLastSuccessfulStart = TrayApplication.Properties.Settings.Default.SyncLastSuccessfulStart;
+                Registry.UserRegistry.SyncLastSuccessfulStart = Settings.Default.SyncLastSuccessfulStart;
             }
             // Persists all fields at once, after every value has been assigned.
             Registry.Save();

@@ -231,8 +231,6 @@ namespace TrayApplication.Synchronization
 
         public Robocopy.ErrorCodes Synchronize(AlmeliaRegistry registry, string userName, string password)
         {
-            ErrorCodes result = ErrorCodes.ERROR_UNKNOWN;
-
             string source = registry.UserRegistry.SyncSourceDirectory;
             string destination = registry.UserRegistry.SyncDestinationDirectory;
 
@@ -267,9 +265,7 @@ namespace TrayApplication.Synchronization
                 arguments += " /TEE";
             }
 
-            result = ProcessStart(source, destination, arguments, registry.UserRegistry.SyncOutput, userName, password);
-
-            return result;
+            return ProcessStart(source, destination, arguments, registry.UserRegistry.SyncOutput, userName, password);
         }
 
         public bool IsSynchronizing()
