@@ -311,16 +311,13 @@ namespace TrayApplication
 
     private void DisconnectWorkerDoWork(object sender, DoWorkEventArgs e)
     {
-      if (_smbConnectWorker != null && _smbConnectWorker.IsBusy)
+      // Poll until the in-flight connect worker finishes instead of tearing down now, since
+      // disconnecting while it still builds the connection would race on _networkConnection.
+      while (_smbConnectWorker != null && _smbConnectWorker.IsBusy)
       {
-        // Poll until the in-flight connect worker finishes instead of tearing down now, since
-        // disconnecting while it still builds the connection would race on _networkConnection.
-        while (_smbConnectWorker != null && _smbConnectWorker.IsBusy)
-        {
-          // The wait per loop reuses the Explorer delay, so a delay of 0 makes this loop spin
-          // without pausing.
-          System.Threading.Thread.Sleep(_windowsExplorerTimeInMS);
-        }
+        // The wait per loop reuses the Explorer delay, so a delay of 0 makes this loop spin
+        // without pausing.
+        System.Threading.Thread.Sleep(_windowsExplorerTimeInMS);
       }
       // A worker that saw the Disconnecting state has already torn down, and each step skips
       // what is gone; one that passed its check before the disconnect began left its connection

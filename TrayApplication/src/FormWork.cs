@@ -1017,14 +1017,14 @@ namespace TrayApplication
 			_showForm = null;
 
 			// restore context menu state
-			int i = 0;
-			foreach (ToolStripItem item in TrayContextMenu.Items)
+			if (!_contextMenuStateSet)
 			{
-				if (!_contextMenuStateSet)
+				int i = 0;
+				foreach (ToolStripItem item in TrayContextMenu.Items)
 				{
 					item.Enabled = contextMenuState[i];
+					i++;
 				}
-				i++;
 			}
 
 			// return
